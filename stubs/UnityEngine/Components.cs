@@ -205,23 +205,25 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Plays for Unity's default duration of 5 s, then stops; particles are not modelled.</summary>
     public class ParticleSystem : Component
     {
-        private bool playing;
+        private const float duration = 5f;
+        private float stopsAt = float.NegativeInfinity;
         internal Color startColor = Color.white;
 
-        public bool isPlaying => playing;
+        public bool isPlaying => Time.time < stopsAt;
 
         public MainModule main => new MainModule(this);
 
-        public void Play() => playing = true;
+        public void Play() => stopsAt = Time.time + duration;
 
-        public void Stop() => playing = false;
+        public void Stop() => stopsAt = float.NegativeInfinity;
 
-        public void Stop(bool withChildren) => playing = false;
+        public void Stop(bool withChildren) => Stop();
 
-        /// <summary>Alive while playing: particles have no lifetimes here.</summary>
-        public bool IsAlive(bool withChildren) => playing;
+        /// <summary>Alive while playing.</summary>
+        public bool IsAlive(bool withChildren) => isPlaying;
 
         public struct MainModule
         {

@@ -26,7 +26,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         private static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-        private const int blankArrayLength = 3;
+        private const int blankArrayLength = 24;
 
         /// <summary>Registers the builder that fills the scene of that name when it loads.</summary>
         public static void RegisterScene(string name, Action build) => builders[name] = build;
@@ -299,17 +299,16 @@ namespace UnityEngine
 
         private static void StepPhysics()
         {
+            // Each body moves by its own velocity in the world, not carried along by a parent's body.
+            List<(Transform, Vector3)> moves = new List<(Transform, Vector3)>();
+            foreach (GameObject go in sceneObjects)
+                if (!go.destroyed && go.activeInHierarchy)
+                    foreach (Component c in go.components)
+                        if (c is Rigidbody2D body && !body.destroyed)
+                            moves.Add((go.transform, go.transform.position + (Vector3)body.velocity * Time.deltaTime));
+            foreach ((Transform t, Vector3 target) in moves.OrderBy(m => Depth(m.Item1)))
+                t.position = target;
             List<Collider2D> colliders = new List<Collider2D>();
-            foreach (GameObject go in sceneObjects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy)
-                    continue;
-                foreach (Component c in go.components)
-                {
-                    if (c is Rigidbody2D body && !body.destroyed)
-                        go.transform.position = go.transform.position + (Vector3)body.velocity * Time.deltaTime;
-                }
-            }
             foreach (GameObject go in sceneObjects)
                 if (!go.destroyed && go.activeInHierarchy)
                     foreach (Component c in go.components)
@@ -355,6 +354,14 @@ namespace UnityEngine
                     SendContact(b, "OnCollisionEnter2D", new Collision2D { other = a });
                 }
             }
+        }
+
+        private static int Depth(Transform t)
+        {
+            int depth = 0;
+            for (; t.parentTransform != null; t = t.parentTransform)
+                depth++;
+            return depth;
         }
 
         /// <summary>To the collider's object, and to its body's object where that is a parent.</summary>
@@ -479,7 +486,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Fills every unset serialized engine field of the game's behaviours with a blank.</summary>
+        /// <summary>
+        /// Fills every unset serialized engine field of the game's behaviours with a blank; an array gets
+        /// 24, enough for every index the scripts use.
+        /// </summary>
         private static void FillBlanks(List<GameObject> objects)
         {
             foreach (GameObject go in objects)

@@ -135,7 +135,7 @@ namespace UnityEngine
         public static Vector3 gravity => new Vector3(0f, -9.81f, 0f);
     }
 
-    /// <summary>The project's layers: 8 is Cutscene, 9 is Enemy.</summary>
+    /// <summary>The project's layers: 9 is Enemy, 14 is Cutscene.</summary>
     public struct LayerMask
     {
         public static int NameToLayer(string layerName)
@@ -144,8 +144,8 @@ namespace UnityEngine
             {
                 case "Default": return 0;
                 case "UI": return 5;
-                case "Cutscene": return 8;
                 case "Enemy": return 9;
+                case "Cutscene": return 14;
                 default: return -1;
             }
         }

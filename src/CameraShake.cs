@@ -61,11 +61,11 @@ public class CameraShake : MonoBehaviour
     }
     
     /// <summary>
-    /// Unlike SetShouldShake, this leaves shouldShake unchanged, so the final snap back to rest
-    /// only happens if shouldShake was already set.
+    /// Sets shouldShake too, so the camera snaps back to rest once the timer runs out.
     /// </summary>
     public void SetShakeDuration(float duration, float rate = 1f)
     {
+        shouldShake = true;
         shakeDuration = duration;
         drainRate = rate;
     }

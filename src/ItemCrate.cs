@@ -126,9 +126,9 @@ public class ItemCrate : MonoBehaviour
 
     private void OnTriggerEnter2D( Collider2D collision )
     {
-        // Plasma bullets pop the crate only when it is not tagged Cutscene; player bullets always
-        // do.
-        if ( collision.tag == "PlayerBullet" || ( collision.tag == "PlasmaBullet" && tag != "Cutscene" ) )
+        // Plasma bullets pop the crate only when it is not on the Cutscene layer; player bullets
+        // always do.
+        if ( collision.tag == "PlayerBullet" || ( collision.tag == "PlasmaBullet" && gameObject.layer != LayerMask.NameToLayer( "Cutscene" ) ) )
         {
             // The flag keeps a second trigger in the same frame from spawning loot twice before
             // Destroy takes effect.

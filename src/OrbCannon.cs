@@ -266,7 +266,7 @@ public class OrbCannon : MonoBehaviour {
 					// The radius is truncated before scaling: a radius of 3.7 gives 1800 * 3 =
 					// 5400 bonus points.
 					int pointsValue = 1800 * (int)damageCircle.GetCircleRadius();
-					uiController.AddToPlayerScore(pointsValue, true, false);
+					uiController.AddToType5Score(pointsValue);
 					SpawnPoints(pointsValue, true);
 				}
 			}

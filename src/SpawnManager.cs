@@ -1787,7 +1787,7 @@ public class SpawnManager : MonoBehaviour
                     enemy3.SetTargetPosition(T2AnimNode1.transform.position);
                 }
             }
-            else if (enemyType4.name == "EnemyType4") // Boss node
+            else if (enemyType.name == "EnemyType4") // Boss node
             {
                 tempEnemy = Instantiate(enemyType, bossNode.transform.position, Quaternion.Euler(downAngle));
             }

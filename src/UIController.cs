@@ -537,7 +537,7 @@ public class UIController : MonoBehaviour
                         player.GetComponent<PlayerProjectiles>().ChangeBulletToPhoton();
                         bulletTypeSynced = true;
                         break;
-                    case "Electo Burst":
+                    case "Electro Burst":
                         player.GetComponent<PlayerProjectiles>().ChangeBulletToElectro();
                         bulletTypeSynced = true;
                         break;
@@ -1238,18 +1238,11 @@ public class UIController : MonoBehaviour
     }
     private void CheckIfItemShouldSpawn()
     {
-        // The loop bound is re-evaluated after each subtraction, so a large gain can end with the
-        // bank still at or above one crate's worth. The check below then discards one extra
-        // crate's worth without a spawn. For example, 300000 spawns two crates, then drops the
-        // third 100000.
-        for (int i = 0; i < pointsUntilCrate / pointsPerCrate; i++)
+        // One crate for each full 100000 banked; the remainder stays banked for the next gain.
+        int crates = pointsUntilCrate / pointsPerCrate;
+        for (int i = 0; i < crates; i++)
         {
             spawnManager.SpawnItemCrates();
-            pointsUntilCrate -= pointsPerCrate;
-        }
-
-        if (pointsUntilCrate >= pointsPerCrate)
-        {
             pointsUntilCrate -= pointsPerCrate;
         }
     }
@@ -1260,13 +1253,10 @@ public class UIController : MonoBehaviour
             // Same banking as crates, but at 250000 points per life and only while checkForLife is
             // set. While it is off, points keep piling up in pointsUntilLife and are spent the
             // next time it is checked.
-            for (int i = 0; i < pointsUntilLife / pointsPerLife; i++)
+            int lives = pointsUntilLife / pointsPerLife;
+            for (int i = 0; i < lives; i++)
             {
                 spawnManager.SpawnExtraLife(1, 1);
-                pointsUntilLife -= pointsPerLife;
-            }
-            if (pointsUntilLife >= pointsPerLife)
-            {
                 pointsUntilLife -= pointsPerLife;
             }
         }

@@ -95,11 +95,15 @@ public class npcProjectiles : MonoBehaviour {
                     // Firing cooldown in effect - don't fire a projectile
                     Countdown();
                 } else {
-                    // Levels 2 to 4 all fire the level 2 pattern here. Level2Fire also fires the
-                    // level 1 pair, so each burst is six projectiles at those levels and two at
-                    // level 1.
+                    // Each level fires its own pattern, as the player's ship does.
                     switch(bulletLevel) {
-                        case 2: case 3: case 4:
+                        case 4:
+                            Level4Fire();
+                        break;
+                        case 3:
+                            Level3Fire();
+                        break;
+                        case 2:
                             Level2Fire();
                         break;
                         case 1:
@@ -128,7 +132,13 @@ public class npcProjectiles : MonoBehaviour {
                 switch(bulletLevel) {
                     // Same level dispatch as the input branch. When both flags are set, the
                     // cooldown can drain and fire twice in one frame.
-                    case 2: case 3: case 4:
+                    case 4:
+                        Level4Fire();
+                    break;
+                    case 3:
+                        Level3Fire();
+                    break;
+                    case 2:
                         Level2Fire();
                     break;
                     case 1:

@@ -123,12 +123,7 @@ namespace UnityEngine
         /// <summary>Clears the scene, prefabs, builders, input, preferences, time and screen.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects)
-                DestroyTree(go);
-            sceneObjects.Clear();
-            pendingDestroy.Clear();
-            coroutines.Clear();
-            contacts.Clear();
+            ClearScene();
             builders.Clear();
             requestedScene = null;
             activeScene = "";
@@ -146,6 +141,17 @@ namespace UnityEngine
             Seed(0);
         }
 
+        /// <summary>Every scene object is destroyed, with its coroutines and contacts.</summary>
+        private static void ClearScene()
+        {
+            foreach (GameObject go in sceneObjects)
+                DestroyTree(go);
+            sceneObjects.Clear();
+            pendingDestroy.Clear();
+            coroutines.Clear();
+            contacts.Clear();
+        }
+
         internal static void RequestScene(string name)
         {
             if (!builders.ContainsKey(name))
@@ -157,12 +163,7 @@ namespace UnityEngine
         {
             string name = requestedScene;
             requestedScene = null;
-            foreach (GameObject go in sceneObjects)
-                DestroyTree(go);
-            sceneObjects.Clear();
-            pendingDestroy.Clear();
-            coroutines.Clear();
-            contacts.Clear();
+            ClearScene();
             activeScene = name;
             buildDepth++;
             try

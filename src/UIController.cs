@@ -1637,8 +1637,8 @@ public class UIController : MonoBehaviour
         // A life is spent on respawn, not on death, so the counter drops when the ship reappears.
         PlayerReduceLives();
         player.transform.position = playerRespawnPosition;
-        // Healing by the full max always restores full health, because the add clamps to the max.
-        AddToPlayerHealth(playerCurrentMaxHealth);
+        // Heals by what is missing, so health left below 0 by the killing hit still comes back full.
+        AddToPlayerHealth(playerCurrentMaxHealth - playerCurrentHealth);
         RefillHealthMeters();
         playerIsDead = false;
         foreach (SpriteRenderer renderer in playerSpriteRenderers)

@@ -82,6 +82,11 @@ public static class Hud
         Set(highScores, "mainMenuButton", mainMenuButton);
         foreach (string panel in new[] { "inputNamePanel", "inputField", "deleteConfirmPanel" })
             Set(highScores, panel, Panel(panel, highScorePanel));
+        // The name field's hint, which PlaceHolderFocus clears when the field is selected
+        GameObject inputField = Get<GameObject>(highScores, "inputField");
+        Text placeholder = Ui<Text>("Placeholder", inputField);
+        placeholder.text = "Enter name...";
+        Set(inputField.AddComponent<PlaceHolderFocus>(), "placeHolderText", placeholder);
         foreach (string panel in new[] { "pauseText", "pausePanel", "controlsPanel", "optionsPanel", "quitConfirmPanel", "mainMenuConfirmPanel" })
             Set(pauseOptions, panel, Panel(panel, hud));
         return hud;

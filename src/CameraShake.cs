@@ -27,9 +27,8 @@ public class CameraShake : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // While paused the timer holds. Because shouldShake is still true, the else branch then
-        // snaps the object back to its rest position and clears the flag, so a shake set through
-        // SetShouldShake does not reset again after resuming.
+        // While paused the timer holds and the else branch rests the object at its position. The
+        // flag stays set while time is left, so the resumed shake still snaps back when it ends.
         if (shakeDuration > 0 && !pauseShake)
         {
             transform.position = defaultPosition + Random.insideUnitSphere * shakeAmount;
@@ -38,7 +37,7 @@ public class CameraShake : MonoBehaviour
         else if(shouldShake)
         {
             transform.position = defaultPosition;
-            shouldShake = false;
+            shouldShake = shakeDuration > 0;
         }
     }
     

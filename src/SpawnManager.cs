@@ -253,9 +253,9 @@ public class SpawnManager : MonoBehaviour
         remainingTimeUntilReinforcements = timeBeforeFirstReinforcement;
         remainingCutsceneDelay = cutscene1Delay;
         remainingWatchDogTimer = level1Wave1WatchDogTimer;
-        // Level 2 wave 0 spawns pods straight away and reads podsToSpawn, so the count has to be
-        // set before the first wave runs.
-        if (sceneName == "Level2")
+        // Level 2 and Level 3 wave 0 spawn pods straight away and read podsToSpawn, so the count
+        // has to be set before the first wave runs.
+        if (sceneName == "Level2" || sceneName == "Level3")
         {
             podsToSpawn = 2;
         }
@@ -913,7 +913,7 @@ public class SpawnManager : MonoBehaviour
                 // Wave 0 - Intro two rescue pods
                 switch (level2CurrWaveCount)
                 {
-                    // This case advances in the same frame it runs, then waits 7 seconds.
+                    // This case advances once both pods are out, then waits 7 seconds.
                     case 0:
                         if (podsSpawned == false)
                         {
@@ -935,8 +935,11 @@ public class SpawnManager : MonoBehaviour
                                 podsSpawned = true;
                             }
                         }
-                        waveSpawnDelay = level2Wave0Delay;
-                        level2CurrWaveCount++;
+                        if (podsSpawned)
+                        {
+                            waveSpawnDelay = level2Wave0Delay;
+                            level2CurrWaveCount++;
+                        }
                         break;
                     case 1:
                         if (level2WaveSpawned == false)

@@ -60,9 +60,30 @@ public sealed class Prefabs
             go.AddComponent<Rigidbody2D>();
             go.AddComponent<Points>();
         });
-        pickupParticles = Engine.MakePrefab("PickupParticles", go => go.AddComponent<PickupParticles>());
-        lightning = Engine.MakePrefab("Lightning", go => go.AddComponent<CFX_AutoDestructShuriken>());
-        laserBeamParticles = Engine.MakePrefab("LaserBeamParticles", go => go.AddComponent<CFX_AutoDestructShuriken>());
+        // The pickup burst turns its flares; a spark spins and drifts off along its heading until its
+        // effect is stopped; the beam's particles scatter in a random direction.
+        pickupParticles = Engine.MakePrefab("PickupParticles", go =>
+        {
+            go.AddComponent<PickupParticles>();
+            go.AddComponent<RotateFlareHolder>();
+        });
+        lightning = Engine.MakePrefab("Lightning", go =>
+        {
+            go.AddComponent<CFX_AutoDestructShuriken>();
+            go.AddComponent<CFX_AutoRotate>().rotation = new Vector3(0f, 0f, 360f);
+            go.AddComponent<CFX_AutoStopLoopedEffect>();
+            CFX_Demo_Translate drift = go.AddComponent<CFX_Demo_Translate>();
+            drift.axis = new Vector3(1f, 0f, 0f);
+            drift.speed = 2f;
+        });
+        laserBeamParticles = Engine.MakePrefab("LaserBeamParticles", go =>
+        {
+            go.AddComponent<CFX_AutoDestructShuriken>();
+            go.AddComponent<CFX_Demo_RandomDir>().max = new Vector3(0f, 0f, 360f);
+            CFX_Demo_RandomDirectionTranslate scatter = go.AddComponent<CFX_Demo_RandomDirectionTranslate>();
+            scatter.axis = new Vector3(1f, 1f, 0f);
+            scatter.speed = 4f;
+        });
         fullPowerAnimation = Engine.MakePrefab("FullPower", go =>
         {
             go.AddComponent<SpriteRenderer>();

@@ -157,9 +157,9 @@ public class EnemyType2 : MonoBehaviour
         lifeTime = maxLifeTime;
 
         // Integer Random.Range excludes the maximum: the flee threshold is 2 to 4 bursts and the
-        // burst length 7 to 10 shots.
+        // burst length 7 to 10 shots, or the 6 that SetUseAnimation(1) asked for before Start.
         firedThreshold = Random.Range(2, 5);
-        firedBurstThreshold = Random.Range(7, 11);
+        firedBurstThreshold = useAnimation ? 6 : Random.Range(7, 11);
 
         uiController = GameObject.Find("HUD").GetComponent<UIController>();
 

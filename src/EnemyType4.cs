@@ -283,10 +283,11 @@ public class EnemyType4 : MonoBehaviour
                 }
                 else
                 {
-                    // No explosion effects are spawned while the game is paused.
+                    // One explosion every 0.8 seconds; none is spawned while the game is paused.
                     if(!pauseOptions.GetIsPaused())
                     {
                         ShowExplosion();
+                        remainingTimeUntilExplosion = defaultTimeBetweenExplosion;
                     }
                 }
                 remainingExplosionDuration -= Time.deltaTime;

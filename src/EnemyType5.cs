@@ -345,6 +345,7 @@ public class EnemyType5 : MonoBehaviour
                 else if (!pauseOptions.GetIsPaused())
                 {
                     ShowExplosion();
+                    remainingTimeUntilExplosion = defaultTimeBetweenExplosion;
                 }
 
                 remainingExplosionDuration -= Time.deltaTime;

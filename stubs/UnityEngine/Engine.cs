@@ -97,7 +97,9 @@ namespace UnityEngine
             if (requestedScene != null)
                 LoadRequestedScene();
             Time.time += Time.deltaTime;
-            foreach (MonoBehaviour mb in Behaviours())
+            // One list serves the frame: what joins it later is not started, so gets no updates yet.
+            List<MonoBehaviour> behaviours = Behaviours();
+            foreach (MonoBehaviour mb in behaviours)
             {
                 if (mb.awoken && !mb.started && Live(mb))
                 {
@@ -107,12 +109,12 @@ namespace UnityEngine
             }
             if (Time.timeScale > 0f)
             {
-                foreach (MonoBehaviour mb in Behaviours())
+                foreach (MonoBehaviour mb in behaviours)
                     if (mb.started && Live(mb))
                         Send(mb, "FixedUpdate");
                 StepPhysics();
             }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in behaviours)
                 if (mb.started && Live(mb))
                     Send(mb, "Update");
             StepCoroutines();

@@ -21,7 +21,7 @@ public static class LevelScene
         Make("EventSystem").AddComponent<EventSystem>();
         Make("AudioManager").AddComponent<AudioManager>();
 
-        Background background = MakeBackground();
+        Background background = Backdrop();
         Boundary boundary = Make("Boundary").AddComponent<Boundary>();
         foreach (string wall in new[] { "leftBoundary", "rightBoundary", "topBoundary", "bottomBoundary" })
         {
@@ -50,23 +50,6 @@ public static class LevelScene
                 Set(controls, canvas, go);
             }
         }
-    }
-
-    private static Background MakeBackground()
-    {
-        GameObject go = Make("Background");
-        Background background = go.AddComponent<Background>();
-        SpriteRenderer[] main = new SpriteRenderer[2];
-        for (int i = 0; i < 2; i++)
-        {
-            main[i] = Make("Background" + (i + 1), go, y: 81.92f * i).AddComponent<SpriteRenderer>();
-            Make("SmallStars" + (i + 1), go, "SmallStars", y: 81.92f * i).AddComponent<SpriteRenderer>();
-            Make("BigStars" + (i + 1), go, "BigStars", y: 81.92f * i).AddComponent<SpriteRenderer>();
-        }
-        Set(background, "background1", main[0]);
-        Set(background, "background2", main[1]);
-        Set(background, "mainBackgrounds", main);
-        return background;
     }
 
     /// <summary>

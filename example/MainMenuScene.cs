@@ -15,12 +15,7 @@ public static class MainMenuScene
         Make("Main Camera", tag: "MainCamera").AddComponent<Camera>();
         Make("EventSystem").AddComponent<EventSystem>();
 
-        Background background = Make("Background").AddComponent<Background>();
-        SpriteRenderer background1 = Make("Background1", background.gameObject).AddComponent<SpriteRenderer>();
-        SpriteRenderer background2 = Make("Background2", background.gameObject, y: 81.92f).AddComponent<SpriteRenderer>();
-        Set(background, "background1", background1);
-        Set(background, "background2", background2);
-        Set(background, "mainBackgrounds", new[] { background1, background2 });
+        Backdrop();
 
         GameObject canvas = Ui<RectTransform>("MainMenu", null, 1920f, 1080f).gameObject;
         GameObject ship = Ui<Image>("Ship1Image", canvas, 100f, 100f).gameObject;

@@ -61,7 +61,8 @@ public static class LevelScene
         GameObject player = Make("Player1", tag: "Player", y: -25f);
         player.transform.localScale = new Vector3(2.5f, 2.5f, 1f);
         player.AddComponent<SpriteRenderer>();
-        Body(player, trigger: false);
+        // Switched off until the intro ends (LevelIntro), so the ship flies in through the bottom wall.
+        Body(player, trigger: false).enabled = false;
         PlayerController controller = player.AddComponent<PlayerController>();
         PlayerProjectiles projectiles = player.AddComponent<PlayerProjectiles>();
         Set(controller, "rb2D", player.GetComponent<Rigidbody2D>());

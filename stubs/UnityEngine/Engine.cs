@@ -302,21 +302,27 @@ namespace UnityEngine
 
         private static void StepPhysics()
         {
-            // Each body moves by its own velocity in the world, not carried along by a parent's body.
-            List<(Transform, Vector3)> moves = new List<(Transform, Vector3)>();
-            foreach (GameObject go in sceneObjects)
-                if (!go.destroyed && go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is Rigidbody2D body && !body.destroyed)
-                            moves.Add((go.transform, go.transform.position + (Vector3)body.velocity * Time.deltaTime));
-            foreach ((Transform t, Vector3 target) in moves.OrderBy(m => Depth(m.Item1)))
-                t.position = target;
             List<Collider2D> colliders = new List<Collider2D>();
             foreach (GameObject go in sceneObjects)
                 if (!go.destroyed && go.activeInHierarchy)
                     foreach (Component c in go.components)
                         if (c is Collider2D col && col.enabled && !col.destroyed)
                             colliders.Add(col);
+            List<(float, float, float, float)> walls = new List<(float, float, float, float)>();
+            foreach (Collider2D col in colliders.Where(col => !col.isTrigger && col.attachedBody is null))
+            {
+                Bounds(col.transform, out float wMinX, out float wMinY, out float wMaxX, out float wMaxY);
+                walls.Add((wMinX, wMinY, wMaxX, wMaxY));
+            }
+            // Each body moves by its own velocity in the world, not carried along by a parent's body.
+            List<(Transform, Vector3)> moves = new List<(Transform, Vector3)>();
+            foreach (GameObject go in sceneObjects)
+                if (!go.destroyed && go.activeInHierarchy)
+                    foreach (Component c in go.components)
+                        if (c is Rigidbody2D body && !body.destroyed)
+                            moves.Add((go.transform, StopAtWalls(body, go.transform.position + (Vector3)body.velocity * Time.deltaTime, walls)));
+            foreach ((Transform t, Vector3 target) in moves.OrderBy(m => Depth(m.Item1)))
+                t.position = target;
 
             int n = colliders.Count;
             float[] minX = new float[n], minY = new float[n], maxX = new float[n], maxY = new float[n];
@@ -357,6 +363,40 @@ namespace UnityEngine
                     SendContact(b, "OnCollisionEnter2D", new Collision2D { other = a });
                 }
             }
+        }
+
+        /// <summary>
+        /// Where a body's move ends: a body whose own collider is enabled and solid stops, on each axis,
+        /// at the walls (enabled solid colliders with no body) that it is not already inside.
+        /// </summary>
+        private static Vector3 StopAtWalls(Rigidbody2D body, Vector3 target, List<(float, float, float, float)> walls)
+        {
+            Collider2D own = body.GetComponent<Collider2D>();
+            if (own is null || !own.enabled || own.isTrigger)
+                return target;
+            const float skin = 0.01f;
+            Vector3 from = body.transform.position;
+            Bounds(body.transform, out float minX, out float minY, out float maxX, out float maxY);
+            float ex = (maxX - minX) * 0.5f, ey = (maxY - minY) * 0.5f;
+            foreach ((float wMinX, float wMinY, float wMaxX, float wMaxY) in walls)
+            {
+                if (from.y + ey <= wMinY || from.y - ey >= wMaxY)
+                    continue;
+                if (from.x + ex <= wMinX + skin && target.x + ex > wMinX)
+                    target.x = Math.Max(from.x, wMinX - ex);
+                else if (from.x - ex >= wMaxX - skin && target.x - ex < wMaxX)
+                    target.x = Math.Min(from.x, wMaxX + ex);
+            }
+            foreach ((float wMinX, float wMinY, float wMaxX, float wMaxY) in walls)
+            {
+                if (target.x + ex <= wMinX || target.x - ex >= wMaxX)
+                    continue;
+                if (from.y + ey <= wMinY + skin && target.y + ey > wMinY)
+                    target.y = Math.Max(from.y, wMinY - ey);
+                else if (from.y - ey >= wMaxY - skin && target.y - ey < wMaxY)
+                    target.y = Math.Min(from.y, wMaxY + ey);
+            }
+            return target;
         }
 
         private static int Depth(Transform t)

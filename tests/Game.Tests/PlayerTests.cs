@@ -122,6 +122,16 @@ public class PlayerTests
         Engine.Run(0.5f);
         Assert.Equal(start, Player.transform.position);
         Assert.Equal(Vector3.zero, ship.GetPlayerVelocity());
+        // Held against each wall, the 2.5 unit ship stops at its inner face.
+        foreach (float way in new[] { -1f, 1f })
+        {
+            Engine.SetAxis("Horizontal", way);
+            Engine.SetAxis("Vertical", way);
+            Engine.Run(4f);
+            Vector3 wall = new Vector3(GameObject.Find(way < 0f ? "leftBoundary" : "rightBoundary").transform.position.x,
+                GameObject.Find(way < 0f ? "bottomBoundary" : "topBoundary").transform.position.y, 0f);
+            Assert.Equal((wall.x - way * 3.25f, wall.y - way * 3.25f), (Player.transform.position.x, Player.transform.position.y));
+        }
     }
 
     [Fact]

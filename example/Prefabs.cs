@@ -61,7 +61,8 @@ public sealed class Prefabs
             go.AddComponent<Points>();
         });
         // The pickup burst turns its flares; a spark spins and drifts off along its heading until its
-        // effect is stopped; the beam's particles scatter in a random direction.
+        // effect is stopped; the beam's particles scatter in a random direction. The spark's and the
+        // beam particles' systems play on awake, and their objects go once the systems end.
         pickupParticles = Engine.MakePrefab("PickupParticles", go =>
         {
             go.AddComponent<PickupParticles>();
@@ -75,6 +76,8 @@ public sealed class Prefabs
             CFX_Demo_Translate drift = go.AddComponent<CFX_Demo_Translate>();
             drift.axis = new Vector3(1f, 0f, 0f);
             drift.speed = 2f;
+            ParticleSystem.MainModule main = go.GetComponent<ParticleSystem>().main;
+            main.playOnAwake = true;
         });
         laserBeamParticles = Engine.MakePrefab("LaserBeamParticles", go =>
         {
@@ -83,6 +86,8 @@ public sealed class Prefabs
             CFX_Demo_RandomDirectionTranslate scatter = go.AddComponent<CFX_Demo_RandomDirectionTranslate>();
             scatter.axis = new Vector3(1f, 1f, 0f);
             scatter.speed = 4f;
+            ParticleSystem.MainModule main = go.GetComponent<ParticleSystem>().main;
+            main.playOnAwake = true;
         });
         fullPowerAnimation = Engine.MakePrefab("FullPower", go =>
         {

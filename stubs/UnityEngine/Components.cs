@@ -205,12 +205,16 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Plays for Unity's default duration of 5 s, then stops; particles are not modelled.</summary>
+    /// <summary>
+    /// Plays for Unity's default duration of 5 s, then stops; particles are not modelled. With
+    /// playOnAwake set it starts playing when its object wakes; the host sets it where a prefab would.
+    /// </summary>
     public class ParticleSystem : Component
     {
         private const float duration = 5f;
         private float stopsAt = float.NegativeInfinity;
         internal Color startColor = Color.white;
+        internal bool playOnAwake;
 
         public bool isPlaying => Time.time < stopsAt;
 
@@ -238,6 +242,12 @@ namespace UnityEngine
             {
                 get => system.startColor;
                 set => system.startColor = value.color;
+            }
+
+            public bool playOnAwake
+            {
+                get => system.playOnAwake;
+                set => system.playOnAwake = value;
             }
         }
 

@@ -180,9 +180,7 @@ namespace UnityEngine
             FillBlanks(built);
             foreach (GameObject go in built)
                 if (go.activeInHierarchy)
-                    foreach (Component c in go.components.ToArray())
-                        if (c is MonoBehaviour mb)
-                            Wake(mb);
+                    WakeObject(go);
         }
 
         private static IEnumerable<GameObject> Tree(GameObject root)
@@ -229,9 +227,19 @@ namespace UnityEngine
                 return;
             foreach (GameObject member in Tree(go).ToList())
                 if (member.activeInHierarchy)
-                    foreach (Component c in member.components.ToArray())
-                        if (c is MonoBehaviour mb)
-                            Wake(mb);
+                    WakeObject(member);
+        }
+
+        /// <summary>An object wakes in the scene: its behaviours wake, and a particle system set to play on awake plays.</summary>
+        private static void WakeObject(GameObject go)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                if (c is MonoBehaviour mb)
+                    Wake(mb);
+                else if (c is ParticleSystem ps && ps.playOnAwake)
+                    ps.Play();
+            }
         }
 
         internal static void Send(MonoBehaviour mb, string message, object argument = null)
@@ -628,9 +636,7 @@ namespace UnityEngine
             {
                 GameObject copy = (GameObject)copies[original];
                 if (copy.activeInHierarchy && !copy.destroyed)
-                    foreach (Component c in copy.components.ToArray())
-                        if (c is MonoBehaviour mb)
-                            Wake(mb);
+                    WakeObject(copy);
             }
             return copies;
         }

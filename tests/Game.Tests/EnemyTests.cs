@@ -569,7 +569,7 @@ public class EnemyTests
         Vector3[] ways = scattered.Select((p, k) => (p.transform.position - from[k]).normalized).ToArray();
         Assert.True(ways.Length >= 2 && ways.All(w => w != Vector3.zero) && ways.Distinct().Count() == ways.Length);
         // The enemy's explosion, a boss's smoke and a pickup's burst play out, hide and go; the
-        // burst turns its flares, and the particles go once their effect is over.
+        // burst turns its flares.
         GameObject explosion = GameObject.Find("Explosion(Clone)");
         Vector3 above = Node("Player1") + new Vector3(0f, 6f, 0f);
         GameObject smoke = Object.Instantiate(Wired<EnemyType4>(spawner, "enemyType4", "smoke"), above, Quaternion.identity);
@@ -579,7 +579,6 @@ public class EnemyTests
         Quaternion turn = burst.transform.rotation;
         Sprite[] frames = { explosion.GetComponent<SpriteRenderer>().sprite, smoke.GetComponent<SpriteRenderer>().sprite };
         Engine.Run(0.5f);
-        Assert.DoesNotContain(scattered, p => p);
         Assert.NotEqual(turn, burst.transform.rotation);
         Assert.NotSame(frames[0], explosion.GetComponent<SpriteRenderer>().sprite);
         Assert.NotSame(frames[1], smoke.GetComponent<SpriteRenderer>().sprite);
@@ -590,26 +589,24 @@ public class EnemyTests
         Engine.Run(1f);
         Assert.False(explosion || smoke);
 
-        // Down to its last points of health, the ship throws sparks that spin and drift off. One
-        // playing its effect, as its particles do on waking, is stopped after 2.5 s and removed;
-        // the others, over at once, are removed at the first check.
+        // Down to its last points of health, the ship throws sparks that spin and drift off; each
+        // plays its effect from waking until it is stopped after 2.5 s, and is then removed.
         GameObject beam = Build.Get<GameObject>(player.GetComponent<PlayerProjectiles>(), "laserBeam");
         while (beam.activeSelf)
             Engine.Step();
         Fire(Wired<EnemyType3>(spawner, "enemyType3", "enemyBullet2"), player.gameObject, 4);
-        Object[] sparks = Object.FindObjectsOfType(typeof(CFX_AutoRotate));
-        GameObject spark = ((Component)sparks[^1]).gameObject;
-        spark.GetComponent<ParticleSystem>().Play();
+        GameObject spark = ((Component)Object.FindObjectsOfType(typeof(CFX_AutoRotate))[^1]).gameObject;
         CFX_Demo_Translate drift = spark.GetComponent<CFX_Demo_Translate>();
         Vector3 at = spark.transform.position;
         float angle = spark.transform.eulerAngles.z;
         Engine.Run(0.1f);
         Assert.True(spark.transform.position != at && spark.transform.eulerAngles.z != angle);
+        Engine.Run(1.7f);
+        Assert.True(spark && drift.enabled);
         Engine.Run(1f);
-        Assert.True(spark);
-        Assert.DoesNotContain(sparks.Take(sparks.Length - 1), s => s);
-        Engine.Run(2f);
         Assert.False(spark || drift.enabled);
+        // The beam's particles, over 5 s since they scattered, are gone.
+        Assert.DoesNotContain(scattered, p => p);
     }
 
     /// <summary>Fires that many enemy shots down at the target from just above, as chain shots fly, and lets them land.</summary>

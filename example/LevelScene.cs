@@ -19,7 +19,7 @@ public static class LevelScene
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraShake>();
         Make("EventSystem").AddComponent<EventSystem>();
-        Make("AudioManager").AddComponent<AudioManager>();
+        AudioManager audioManager = Music();
 
         Background background = Backdrop();
         Boundary boundary = Make("Boundary").AddComponent<Boundary>();
@@ -34,10 +34,14 @@ public static class LevelScene
         SpawnManager spawnManager = MakeSpawnManager(prefabs);
         LevelIntro levelIntro = Make("LevelIntro").AddComponent<LevelIntro>();
         Set(levelIntro, "npc", prefabs.npc);
-        Set(levelIntro, "emptyLeftNPCParent", Make("EmptyLeftNPCParent", x: -2f, y: -8f));
-        Set(levelIntro, "emptyRightNPCParent", Make("EmptyRightNPCParent", x: 2f, y: -8f));
+        // The escorts' pivots, 40 below where the escorts stop: turning, they swing the escorts off
+        // the screen to either side.
+        Set(levelIntro, "emptyLeftNPCParent", Make("EmptyLeftNPCParent", x: -2f, y: -48f));
+        Set(levelIntro, "emptyRightNPCParent", Make("EmptyRightNPCParent", x: 2f, y: -48f));
         GameObject hud = Hud.Build(prefabs, player, spawnManager, background, levelIntro);
         Set(spawnManager, "uiController", hud.GetComponent<UIController>());
+        PauseOptions pauseOptions = hud.GetComponent<PauseOptions>();
+        Options(Get<GameObject>(pauseOptions, "optionsPanel"), pauseOptions, audioManager);
 
         if (SceneManager.GetActiveScene().name == "Level1")
         {

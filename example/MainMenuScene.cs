@@ -29,9 +29,6 @@ public static class MainMenuScene
 
         GameObject optionsPanel = Panel("OptionsPanel", canvas);
         GameObject optionsBackButton = Ui<Image>("OptionsBackButton", optionsPanel).gameObject;
-        Slider musicSlider = Ui<Slider>("MusicVolumeSlider", optionsPanel);
-        Slider soundSlider = Ui<Slider>("SoundVolumeSlider", optionsPanel);
-        soundSlider.value = 0.3f;
 
         GameObject highScorePanel = Panel("HighScorePanel", canvas);
         GameObject deleteButton = Panel("DeleteHighScoresButton", highScorePanel);
@@ -68,15 +65,6 @@ public static class MainMenuScene
         PauseOptions pauseOptions = canvas.AddComponent<PauseOptions>();
         Set(pauseOptions, "optionsPanel", optionsPanel);
         Set(pauseOptions, "optionsBackButton", optionsBackButton);
-        Set(pauseOptions, "fullScreenToggle", Ui<Toggle>("FullScreenToggle", optionsPanel));
-        Set(pauseOptions, "resolutionDropdown", Ui<Dropdown>("ResolutionDropdown", optionsPanel));
-        Set(pauseOptions, "mouseMoveToggle", Ui<Toggle>("MouseMoveToggle", optionsPanel));
-
-        GameObject audio = Make("AudioManager");
-        AudioSource music = audio.AddComponent<AudioSource>();
-        AudioManager audioManager = audio.AddComponent<AudioManager>();
-        Set(audioManager, "musicAudioSource", music);
-        Set(audioManager, "musicVolumeSlider", musicSlider);
-        Set(audioManager, "soundVolumeSlider", soundSlider);
+        Options(optionsPanel, pauseOptions, Music());
     }
 }

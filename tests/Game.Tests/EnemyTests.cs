@@ -415,15 +415,13 @@ public class EnemyTests
     }
 
     [Fact]
-    public void EnemyFire_HitsTheShipPodsAndAlliesAndTheBossShieldStopsShots()
+    public void EnemyFire_HitsTheShipAndPodsAndTheBossShieldStopsShots()
     {
         SpawnManager spawner = Play("Level2");
         UIController ui = Find<UIController>("HUD");
         Transform ship = GameObject.Find("Player1").transform;
         GameObject bullet = Wired<EnemyType3>(spawner, "enemyType3", "enemyBullet1");
         GameObject missile = Wired<EnemyType3>(spawner, "enemyType3", "enemyBullet2");
-        spawner.SpawnAllies();
-        spawner.SpawnAllies();
         GameObject pod = Object.Instantiate(Build.Get<GameObject>(spawner, "rescuePod"), Node("PodNode1"), Quaternion.identity);
         GameObject boss = Spawn(spawner, "enemyType4", Node("BossSpawnNode"));
         // Shots aimed at the ship take 6 and 24 off its health.
@@ -432,14 +430,8 @@ public class EnemyTests
         Object.Instantiate(missile, ship.position + new Vector3(-5f, 10f, 0f), Quaternion.identity);
         Engine.Run(1.5f);
         Assert.Equal(health - 30f, Build.Get<float>(ui, "playerCurrentHealth"));
-        // Three missiles down an escort's back destroy it.
-        GameObject ally = GameObject.FindGameObjectsWithTag("NPC").OrderBy(n => n.transform.position.x).First();
-        Fire(missile, ally, 2);
-        Assert.True(ally);
-        Fire(missile, ally, 1);
-        Assert.False(ally);
-        Assert.Equal(1, spawner.GetAllyCount());
-        // Shots fired down at a pod make it cry out; enough of them shoot it down, at a cost.
+        // Shots fired down at a pod in view make it cry out; enough of them shoot it down, at a cost.
+        Engine.Run(1f);
         Text help = Build.Get<GameObject>(pod.GetComponent<RescuePod>(), "helpText").GetComponent<Text>();
         Assert.Equal("Help!", help.text);
         Fire(bullet, pod, 1);

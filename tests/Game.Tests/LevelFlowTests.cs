@@ -140,7 +140,8 @@ public class LevelFlowTests
         Assert.False(player.GetPlayerHasControl());
         Engine.Run(1.5f);
         Assert.Equal("Ready?", intro.text);
-        Assert.Equal(2, GameObject.FindGameObjectsWithTag("NPC").Length);
+        SpriteRenderer[] escorts = GameObject.FindGameObjectsWithTag("NPC").Select(n => n.GetComponent<SpriteRenderer>()).ToArray();
+        Assert.Equal(2, escorts.Length);
         Assert.False(player.GetPlayerHasControl());
         Engine.Run(1.5f);
         Assert.Equal("Go!", intro.text);
@@ -149,6 +150,14 @@ public class LevelFlowTests
         Engine.Run(0.5f);
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("PlayerBullet"));
         Assert.NotNull(GameObject.Find("Asteroid(Clone)"));
+        // The escorts swing off the screen before they go.
+        bool[] onScreen = { true };
+        while (escorts.Any(e => e))
+        {
+            onScreen = escorts.Select(e => e.isVisible).ToArray();
+            Engine.Step();
+        }
+        Assert.DoesNotContain(true, onScreen);
     }
 
     [Fact]

@@ -165,5 +165,16 @@ public class MainMenuTests
         audio.UseDefaultAudioVolumes();
         Assert.Equal((0.3f, 0.6f), (buttons.volume, music.volume));
         Assert.Equal(0.6f, Find<Slider>("MusicVolumeSlider").value);
+        // A level opened from the menu starts at the defaults; the sliders in its options panel change them.
+        Find<MainMenu>("MainMenu").LoadLevel1();
+        Engine.Run(3.5f);
+        audio = Find<AudioManager>("AudioManager");
+        Assert.Equal((0.3f, 0.6f, 0.3f), (audio.GetSoundVolume(), audio.GetMusicVolume(), Find<AudioSource>("HUD").volume));
+        Find<PauseOptions>("HUD").DisplayOptions();
+        Find<Slider>("SoundVolumeSlider").value = 0.5f;
+        audio.UpdateSoundVolume();
+        Find<Slider>("MusicVolumeSlider").value = 0.8f;
+        audio.UpdateMusicVolume();
+        Assert.Equal((0.5f, 0.8f, 0.5f), (audio.GetSoundVolume(), Find<AudioSource>("AudioManager").volume, Find<AudioSource>("HUD").volume));
     }
 }

@@ -1370,12 +1370,12 @@ public class UIController : MonoBehaviour
         playerCurrentPods = pods;
     }
     /// <summary>
-    /// At exactly full health the pickup heals nothing and shows a points pop-up instead. The
-    /// points are only displayed and are never added to the score here.
+    /// At exactly full health the pickup heals nothing and shows a points pop-up instead, which adds
+    /// its points to the score when it lands. The upgrade replay in Start (skipAnim) shows none.
     /// </summary>
     public void AddToPlayerHealth(float health)
     {
-        if(playerCurrentHealth == playerCurrentMaxHealth)
+        if(playerCurrentHealth == playerCurrentMaxHealth && !skipAnim)
         {
             SpawnPoints(healthPickupPoints);
         }

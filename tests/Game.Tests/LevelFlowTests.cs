@@ -320,6 +320,9 @@ public class LevelFlowTests
         Assert.True(Find<Image>("FadePanel").color.a > 0.5f);
         Engine.Run(2f);
         Assert.Equal("Level2", Scene);
+        // Five seconds in, the carried level 2 ship at full health has added nothing to the score.
+        Engine.SetAxis("Fire", 0f);
+        Engine.Run(5f);
         ui = Find<UIController>("HUD");
         PlayerProjectiles weapon = Find<PlayerProjectiles>("Player1");
         Assert.Equal((score, "6"), (Text("PlayerScore"), Text("PlayerLifeText")));

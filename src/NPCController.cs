@@ -168,11 +168,11 @@ public class NPCController : MonoBehaviour
 
     private void GetIntoPosition()
     {
-        // The ship flies at a constant 18 units per second toward the slot until it is within 0.1
-        // units.
+        // The ship flies at a constant 18 units per second toward the slot until it is within one
+        // frame's step of it, so it cannot overshoot the slot back and forth.
         Vector3 direction = Vector3.Normalize(target.position - transform.position) * 18;
         rb2D.velocity = direction;
-        if (Vector3.Distance(transform.position, target.position) <= positionThreshold)
+        if (Vector3.Distance(transform.position, target.position) <= 18 * Time.deltaTime)
         {
             moveToPlayer = false;
             followPlayer = true;

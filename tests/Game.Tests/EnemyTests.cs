@@ -459,6 +459,8 @@ public class EnemyTests
     {
         SpawnManager spawner = Play("Level2");
         Transform ship = GameObject.Find("Player1").transform;
+        // Held still at y -9, where the start's run holds it and the allies' last step once overshot.
+        ship.position = new Vector3(0f, -9f, ship.position.z);
         Object.Instantiate(Wired<EnemyType1>(spawner, "enemyType1", "photonUpgrade"), ship.position, Quaternion.identity);
         spawner.SpawnAllies();
         spawner.SpawnAllies();

@@ -910,6 +910,8 @@ public class UIController : MonoBehaviour
         if (playerCurrentOverdrive >= playerDefaultMaxOverdrive)
         {
             canUseOverdrive = true;
+            // The charge flashes about the ship show while the meter is full and the ship alive.
+            player.GetComponent<PlayerProjectiles>().SetFullPowerSpawn(!playerIsDead);
             if (!fullPowerParticles.isPlaying)
             {
                 fullPowerParticles.Play();
@@ -945,6 +947,7 @@ public class UIController : MonoBehaviour
         canUseOverdrive = false;
         fullPowerParticles.Stop();
         electricOverdriveParticles.Stop();
+        player.GetComponent<PlayerProjectiles>().SetFullPowerSpawn(false);
         ResetIonTrailColor();
     }
     public void ResetIonTrailColor()
@@ -1620,6 +1623,7 @@ public class UIController : MonoBehaviour
         player.GetComponent<PlayerController>().SetPlayerControl(false);
         player.GetComponent<PlayerProjectiles>().ResetBulletLevel();
         player.GetComponent<PlayerProjectiles>().SetCanFire(false);
+        player.GetComponent<PlayerProjectiles>().SetFullPowerSpawn(false);
         Explode();
         laserBeam.DeactivateLaserBeam();
         laserBeam2.DeactivateLaserBeam();

@@ -224,6 +224,10 @@ public class PlayerTests
         Assert.False(enemy);
         Assert.Equal(100f, ui.GetCurrentOverdriveAmount());
         Assert.True(ui.CanUseOverDrive());
+        // While the meter is full, charge flashes spawn about the ship; firing the overdrive ends them.
+        Engine.Run(0.5f);
+        Assert.NotEmpty(All("FullPower(Clone)"));
+        Assert.All(All("FullPower(Clone)"), f => Assert.True(Vector3.Distance(f.position, Player.transform.position) < 1.5f));
         string[] all = { "LaserBeam", "LaserBeam2", "LaserBeam3" };
         string[][] beams = { new[] { "LaserBeam" }, new[] { "LaserBeam2", "LaserBeam3" }, all };
         for (int level = 1; level <= 3; level++)
@@ -248,6 +252,7 @@ public class PlayerTests
             // The shield lasts the beams' life, as the meter drains; then the beams fade out.
             Engine.Run(life - 0.3f);
             Assert.NotNull(GameObject.Find("Shield"));
+            Assert.Empty(All("FullPower(Clone)"));
             Assert.InRange(ui.GetCurrentOverdriveAmount(), 10f, 30f);
             Engine.Run(0.4f);
             Assert.Null(GameObject.Find("Shield"));
@@ -359,7 +364,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void HealthLifeAndFullPower_PickupsHealAddALifeAndChargeFlashes()
+    public void HealthAndLife_PickupsHealAndAddALife()
     {
         UIController ui = Play();
         Shoot(7);
@@ -372,15 +377,6 @@ public class PlayerTests
         Engine.Run(0.5f);
         Assert.Equal(6, Lives(ui));
         Assert.Equal("6", Find<Text>("PlayerLifeText").text);
-        // Full power: charge flashes spawn about the ship and each plays out and goes.
-        PlayerProjectiles weapon = Find<PlayerProjectiles>("Player1");
-        weapon.SetFullPowerSpawn(true);
-        Engine.Run(0.1f);
-        Assert.All(All("FullPower(Clone)"), f => Assert.True(Vector3.Distance(f.position, Player.transform.position) < 1.5f));
-        Assert.NotEmpty(All("FullPower(Clone)"));
-        weapon.SetFullPowerSpawn(false);
-        Engine.Run(1.3f);
-        Assert.Empty(All("FullPower(Clone)"));
     }
 
     [Fact]

@@ -59,8 +59,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// The same formula and speeds as NPCController.Move, so allies keep formation; the mouse
-    /// axes count only while mouse movement is on.
+    /// Sets the body's velocity from the axes, the mouse axes added only while mouse movement is
+    /// on: 1000 units a second times deltaTime across, two thirds of that up and down.
     /// </summary>
     private void Move()
     {
@@ -78,7 +78,8 @@ public class PlayerController : MonoBehaviour
 
     /// <summary>
     /// While the laser is in use the duration is an overdrive amount and drains at the beams'
-    /// rate, so the shield ends with them; otherwise it is in seconds. A respawn ends any laser state left by a death.
+    /// rate, so the shield ends with them; otherwise it is in seconds. A respawn ends any laser
+    /// state left by a death.
     /// </summary>
     private void ReduceShieldDuration()
     {

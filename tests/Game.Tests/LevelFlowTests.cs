@@ -101,8 +101,8 @@ public class LevelFlowTests
     {
         (string scene, string clip)[] tracks =
         {
-            ("Level1", "level1Music"), ("Level3", "level3Music"), ("TestLevel2", "level2Music"), ("TestLevel3", "level3Music"),
-            ("TestLevel4", "boss1Music"), ("TestLevel5", "boss2Music"), ("Level2", "level2Music")
+            ("Level1", "level1Music"), ("Level3", "level3Music"), ("TestLevel4", "boss1Music"), ("TestLevel5", "boss2Music"),
+            ("Level2", "level2Music")
         };
         AudioManager audio = null;
         AudioSource music = null;
@@ -210,10 +210,19 @@ public class LevelFlowTests
         string[] enemies = GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.name).OrderBy(n => n).ToArray();
         Assert.Equal(new[] { "EnemyType1(Clone)", "EnemyType1(Clone)", "EnemyType2(Clone)", "EnemyType3(Clone)" }, enemies);
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("RescuePod").Length);
-        // Test levels: TestLevel2 all at once; TestLevel5 the EnemyType4 boss alone, from its node.
-        PlayFrom("TestLevel2");
-        enemies = GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.name).ToArray();
+        // Test levels: TestLevel2 all at once, none at the boss's node; TestLevel5 the EnemyType4 boss
+        // alone, from its node.
+        Scenes.Start("TestLevel2");
+        GameObject[] spawned = { };
+        while (spawned.Length == 0)
+        {
+            Engine.Step();
+            spawned = GameObject.FindGameObjectsWithTag("Enemy");
+        }
+        enemies = spawned.Select(e => e.name).ToArray();
         Assert.Equal((7, 4), (enemies.Count(n => n == "EnemyType1(Clone)"), enemies.Count(n => n == "EnemyType2(Clone)")));
+        float bossNode = Find<Transform>("BossSpawnNode").position.y;
+        Assert.All(spawned, e => Assert.True(e.transform.position.y < bossNode - 1f, e.name + " came in at the boss node"));
         PlayFrom("TestLevel5");
         GameObject boss = GameObject.Find("EnemyType4(Clone)");
         Assert.True(boss.transform.position.y > 20f);

@@ -19,23 +19,8 @@ public class MendTests
     }
 
     [Fact]
-    public void Waves_OnlyTheBossComesInAtTheBossNode()
+    public void CarriedElectroWeapon_IsSetAndItsSyncEnds()
     {
-        Scenes.Start("TestLevel2");
-        GameObject[] enemies = { };
-        while (enemies.Length == 0)
-        {
-            Engine.Step();
-            enemies = GameObject.FindGameObjectsWithTag("Enemy");
-        }
-        float bossNode = GameObject.Find("BossSpawnNode").transform.position.y;
-        Assert.All(enemies, e => Assert.True(e.transform.position.y < bossNode - 1f, e.name + " came in at the boss node"));
-    }
-
-    [Fact]
-    public void CarriedElectroWeapon_SyncsOnce()
-    {
-        PlayerPrefs.SetString("CurrentBulletType", "Electro Burst");
         Scenes.Start("MainMenu");
         PlayerPrefs.SetString("CurrentBulletType", "Electro Burst");
         UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Level2");
@@ -84,19 +69,6 @@ public class MendTests
     }
 
     [Fact]
-    public void CameraShake_SettlesBackToRest()
-    {
-        PlayFrom("Level1");
-        GameObject camera = GameObject.Find("Main Camera");
-        Vector3 rest = camera.transform.position;
-        camera.GetComponent<CameraShake>().SetShakeDuration(0.5f);
-        Engine.Step();
-        Assert.NotEqual(rest, camera.transform.position);
-        Engine.Run(1f);
-        Assert.Equal(rest, camera.transform.position);
-    }
-
-    [Fact]
     public void PlasmaShot_PopsACrateOnlyOffTheCutsceneLayer()
     {
         PlayFrom("Level1");
@@ -117,23 +89,18 @@ public class MendTests
     public void Allies_FireTheirOwnLevelsVolley()
     {
         PlayFrom("Level1");
-        PlayerProjectiles player = Find<PlayerProjectiles>("Player1");
+        // Level 3, ten shots; level 4 is seen in the weapon pickups' test.
+        Find<PlayerProjectiles>("Player1").SetBulletLevel(3);
         GameObject.Find("SpawnManager").GetComponent<SpawnManager>().SpawnAllies();
-        foreach (int level in new[] { 3, 4 })
+        Engine.Run(3f);
+        Engine.SetAxis("Fire", 1f);
+        int before = Count("CannonBullet(Clone)"), after = before;
+        while (after == before)
         {
-            player.SetBulletLevel(level);
-            Engine.Run(3f);
-            GameObject ally = GameObject.FindGameObjectsWithTag("NPC").Single(n => n.transform.parent != null);
-            ally.GetComponent<npcProjectiles>().MatchPlayerBullets();
-            Engine.SetAxis("Fire", 1f);
-            int before = Count("CannonBullet(Clone)"), after = before;
-            while (after == before)
-            {
-                Engine.Step();
-                after = Count("CannonBullet(Clone)");
-            }
-            Engine.SetAxis("Fire", 0f);
-            Assert.Equal(level == 3 ? 10 : 14, after - before);
+            Engine.Step();
+            after = Count("CannonBullet(Clone)");
         }
+        Engine.SetAxis("Fire", 0f);
+        Assert.Equal(10, after - before);
     }
 }

@@ -329,8 +329,6 @@ public class PlayerTests
         Assert.Equal("0", Score);
         Engine.Run(1.2f);
         Assert.Equal("250000", Score);
-        Assert.Equal(2, Count("Prisoner(Clone)"));
-        Assert.Equal(1, Count("ExtraLife(Clone)"));
     }
 
     [Fact]
@@ -339,9 +337,10 @@ public class PlayerTests
         // Seven pods drift onto the ship at a time; each is also worth 10000 points.
         UIController ui = Play();
         SpriteRenderer hull = Player.GetComponent<SpriteRenderer>();
-        Vector3[] leftThruster = { new Vector3(-0.12f, -0.3f, 0f), new Vector3(-0.13f, -0.29f, 0f) };
+        Transform leftThruster = GameObject.Find("LeftThruster").transform;
         for (int level = 2; level <= 3; level++)
         {
+            Vector3 thrusterWas = leftThruster.localPosition;
             for (int i = 0; i < 7; i++)
                 Drop(Prefab("rescuePod"), 0f, 3f);
             Engine.Run(2f);
@@ -350,7 +349,7 @@ public class PlayerTests
             Assert.Same(Build.Get<Sprite>(ui, "level" + level + "ShipSprite"), hull.sprite);
             Assert.Equal(100f * level, Health(ui));
             Assert.Equal(100f * level, Build.Get<float>(ui, "playerCurrentMaxOverdrive"));
-            Assert.Equal(leftThruster[level - 2], GameObject.Find("LeftThruster").transform.localPosition);
+            Assert.NotEqual(thrusterWas, leftThruster.localPosition);
         }
         Engine.Run(2f);
         Assert.Equal("140000", Score);

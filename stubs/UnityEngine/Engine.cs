@@ -382,29 +382,27 @@ namespace UnityEngine
             Collider2D own = body.GetComponent<Collider2D>();
             if (own is null || !own.enabled || own.isTrigger)
                 return target;
-            const float skin = 0.01f;
             Vector3 from = body.transform.position;
             Bounds(body.transform, out float minX, out float minY, out float maxX, out float maxY);
             float ex = (maxX - minX) * 0.5f, ey = (maxY - minY) * 0.5f;
             foreach ((float wMinX, float wMinY, float wMaxX, float wMaxY) in walls)
-            {
-                if (from.y + ey <= wMinY || from.y - ey >= wMaxY)
-                    continue;
-                if (from.x + ex <= wMinX + skin && target.x + ex > wMinX)
-                    target.x = Math.Max(from.x, wMinX - ex);
-                else if (from.x - ex >= wMaxX - skin && target.x - ex < wMaxX)
-                    target.x = Math.Min(from.x, wMaxX + ex);
-            }
+                if (from.y + ey > wMinY && from.y - ey < wMaxY)
+                    target.x = StopAt(from.x, target.x, ex, wMinX, wMaxX);
             foreach ((float wMinX, float wMinY, float wMaxX, float wMaxY) in walls)
-            {
-                if (target.x + ex <= wMinX || target.x - ex >= wMaxX)
-                    continue;
-                if (from.y + ey <= wMinY + skin && target.y + ey > wMinY)
-                    target.y = Math.Max(from.y, wMinY - ey);
-                else if (from.y - ey >= wMaxY - skin && target.y - ey < wMaxY)
-                    target.y = Math.Min(from.y, wMaxY + ey);
-            }
+                if (target.x + ex > wMinX && target.x - ex < wMaxX)
+                    target.y = StopAt(from.y, target.y, ey, wMinY, wMaxY);
             return target;
+        }
+
+        /// <summary>On one axis: a move from outside a wall's span (min to max) into it ends at its face.</summary>
+        private static float StopAt(float from, float to, float extent, float min, float max)
+        {
+            const float skin = 0.01f;
+            if (from + extent <= min + skin && to + extent > min)
+                return Math.Max(from, min - extent);
+            if (from - extent >= max - skin && to - extent < max)
+                return Math.Min(from, max + extent);
+            return to;
         }
 
         private static int Depth(Transform t)

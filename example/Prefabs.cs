@@ -275,12 +275,12 @@ public sealed class Prefabs
             go.AddComponent<Asteroid>();
         });
         // DamageCircle reads the kind from the parent's name ("Turret"); the turret gives its own
-        // scale to the bullets it fires.
+        // scale to the bullets it fires from its muzzle, on the side (+x) it turns to the player.
         asteroidTurret = Engine.MakePrefab("AsteroidTurret", go =>
         {
             Turret script = Ship<Turret>(go, 1.5f, "HealthBarImage");
             Loot(script);
-            Wire(script, "asteroid enemyBullet1", asteroid, enemyBullet1);
+            Wire(script, "asteroid enemyBullet1 enemyBulletPos1", asteroid, enemyBullet1, Mark("BulletPos1", go, 0.5f, 0f));
         });
         // Spawned turned 90 degrees and drifting up; the cage hangs below it (local -x) with the
         // prisoner inside, a sibling so that it outlives a broken cage.

@@ -109,7 +109,6 @@ public class Turret : MonoBehaviour
         uiController = GameObject.Find("HUD").GetComponent<UIController>();
         audioManager = GameObject.Find("AudioManager").GetComponent<AudioManager>();
         damageAudioSource.volume = audioManager.GetSoundVolume();
-        enemyBulletPos1 = GetComponentInChildren<Transform>();
         spriteRenderer = GetComponent<SpriteRenderer>();
         rigidbody2D = GetComponent<Rigidbody2D>();
         animCooldown = defaultAnimCooldown;

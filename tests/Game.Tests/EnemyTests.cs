@@ -268,9 +268,10 @@ public class EnemyTests
         // As SpawnAsteroids sends a turret in from the TopLeft node.
         GameObject turret = Spawn(spawner, "asteroidTurret", Node("TopLeft"));
         turret.GetComponent<Turret>().SetDirection(new Vector3(4f, -1f, 0f));
-        // Once in past the side wall, which stops shots, it fires at the ship every second.
+        GameObject muzzle = turret.GetComponentsInChildren<Transform>().Single(t => t.name == "BulletPos1").gameObject;
+        // Once in past the side wall, which stops shots, it fires at the ship every second, from its muzzle.
         Engine.Run(3f);
-        List<Fired> shots = Shots(2f, s => false, turret).Where(f => f.by == turret).ToList();
+        List<Fired> shots = Shots(2f, s => false, muzzle).Where(f => f.by == muzzle).ToList();
         Assert.Equal(2, shots.Count);
         Assert.All(shots, f => Assert.True(f.Aimed));
         Assert.Equal(1.5f, shots[0].shot.transform.localScale.x);

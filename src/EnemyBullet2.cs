@@ -50,8 +50,8 @@ public class EnemyBullet2 : MonoBehaviour
             targets = GameObject.FindGameObjectsWithTag("NPC");
             index = Random.Range(0, targets.Length);
             // Random.Range with int bounds excludes the maximum, so index stays inside the array;
-            // an empty array (no NPCs) throws here before the null check is reached.
-            if (targets[index])
+            // with no NPCs about the bullet flies on the way it faces.
+            if (targets.Length > 0 && targets[index])
             {
                 // A target above or level with the bullet is aimed at; if it is below, newPosition
                 // keeps its previous value (zero on a fresh bullet) and the angle comes out 0.
@@ -160,7 +160,7 @@ public class EnemyBullet2 : MonoBehaviour
     void LaunchSelf() {        
         if (pointAtPlayer) {
             rigidbody2D.velocity = ((Vector3.Normalize(playerController.transform.position - transform.position) * speed)); 
-        } else if (pointAtNPC) {
+        } else if (pointAtNPC && targets.Length > 0) {
             // NPC shots fly 1.4 times faster; with the default speed of 19 that is 26.6 units per
             // second.
             rigidbody2D.velocity = ((Vector3.Normalize(targets[index].transform.position - transform.position) * speed * 1.4f)); 

@@ -453,6 +453,12 @@ public class EnemyTests
                 highest = Math.Max(highest, shot.transform.position.y - edge);
         }
         Assert.InRange(highest, -0.7f, 0.4f);
+        // The escorts gone, a shot at the allies, with none about, flies on the way it faces.
+        EnemyBullet2 stray = Object.Instantiate(missile, ship.position + new Vector3(0f, 8f, 0f), Quaternion.Euler(0f, 0f, 90f)).GetComponent<EnemyBullet2>();
+        stray.SetPointAtPlayer(false);
+        stray.SetTargetNPC(true);
+        Engine.Step();
+        Assert.Equal(19f, stray.GetComponent<Rigidbody2D>().velocity.y, 3);
     }
 
     [Fact]

@@ -235,9 +235,9 @@ public class EnemyType4 : MonoBehaviour
         }
         else
         {
-            // This runs only on the first expiry. It drops the shield and enables both damage and
-            // attacks.
-            if(!readyToFight)
+            // This runs only on the first expiry, and not once the boss is dying. It drops the
+            // shield and enables both damage and attacks.
+            if(!readyToFight && !timeToExplode)
             {
                 readyToFight = true;
                 shield.SetActive(false);

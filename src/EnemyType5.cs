@@ -266,7 +266,7 @@ public class EnemyType5 : MonoBehaviour
         }
         else
         {
-            if (!readyToFight)
+            if (!readyToFight && !timeToExplode)
             {
                 readyToFight = !readyToFight;
                 timeAlive = 0;

@@ -101,6 +101,7 @@ public class Turret : MonoBehaviour
     bool powerAdded; // For controlling the power added to player Overdrive
     bool checkedForLoot; // For checking the loots that may be dropped
     bool explosionSpawned; // For controlling how many explosions to spawn
+    bool asteroidDropped; // For controlling how many asteroids to spawn
     bool pointAtPlayer; // For checking how this enemy shoots 
 
     void Start()
@@ -471,10 +472,14 @@ public class Turret : MonoBehaviour
 
     void Die()
     {
-        // Spawn asteroid where enemy died
-        Asteroid asteroidSpawned = Instantiate(asteroid, transform.position, Quaternion.identity).GetComponent<Asteroid>();
-        // The asteroid keeps the turret's last velocity, so it carries on along the same path.
-        asteroidSpawned.SetDirection(rigidbody2D.velocity); // set the velocity of the asteroid same as the last velocity of turret
+        if(!asteroidDropped)
+        {
+            // Spawn asteroid where enemy died
+            asteroidDropped = true;
+            Asteroid asteroidSpawned = Instantiate(asteroid, transform.position, Quaternion.identity).GetComponent<Asteroid>();
+            // The asteroid keeps the turret's last velocity, so it carries on along the same path.
+            asteroidSpawned.SetDirection(rigidbody2D.velocity); // set the velocity of the asteroid same as the last velocity of turret
+        }
         
         if(!checkedForLoot)
         {

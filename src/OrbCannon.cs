@@ -345,6 +345,9 @@ public class OrbCannon : MonoBehaviour {
 	}
 
 	void Explode() {
-		Instantiate(explosion, transform.position, Quaternion.identity);
+		if (!explosionSpawned) {
+			Instantiate(explosion, transform.position, Quaternion.identity);
+			explosionSpawned = true;
+		}
 	}
 }

@@ -444,7 +444,6 @@ public class EnemyType4 : MonoBehaviour
         }
         
         ReduceSpreadCooldown();
-        ReduceChainShotCooldown();
 
         if(remainingChainShotCooldown > 0)
         {
@@ -513,7 +512,6 @@ public class EnemyType4 : MonoBehaviour
             Move(nodeToMoveTo);
         }
         ReduceSpreadCooldown();
-        ReduceChainShotCooldown();
         ReduceAimShotCooldown();
 
         if(remainingChainShotCooldown > 0)
@@ -615,7 +613,6 @@ public class EnemyType4 : MonoBehaviour
             Move(nodeToMoveTo);
         }
         ReduceSpreadCooldown();
-        ReduceChainShotCooldown();
         ReduceAimShotCooldown();
 
         if(remainingChainShotCooldown > 0)

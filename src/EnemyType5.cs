@@ -608,10 +608,6 @@ public class EnemyType5 : MonoBehaviour
             remainingTimeUntilSmoke = defaultTimeBetweenSmokes;
         }
 
-        // Together with the decrement below, the cooldown drops twice as fast as deltaTime while
-        // no laser is active.
-        ReduceChainShotCooldown();
-
         //if we're not shooting the chain shot and the laser beam isn't active
         if (!useLaserBeam && remainingChainShotCooldown > 0)
         {
@@ -720,7 +716,6 @@ public class EnemyType5 : MonoBehaviour
             }
         }
 
-        ReduceChainShotCooldown();
         ReduceAimShotCooldown();
 
         //if we're not shooting the chain shot and the laser beam isn't active
@@ -854,7 +849,6 @@ public class EnemyType5 : MonoBehaviour
             }
         }
 
-        ReduceChainShotCooldown();
         ReduceAimShotCooldown();
 
         if (remainingChainShotCooldown > 0)

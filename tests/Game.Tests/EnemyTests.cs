@@ -324,7 +324,7 @@ public class EnemyTests
         // with aimed pairs, chain pairs straight down, and smoke.
         while (Build.Get<float>(script, "currentHealth") >= 30000f)
             script.DamageEnemy(1000f);
-        shots = Shots(6f, s => false, boss).Where(f => f.shot.name == "EnemyBullet2(Clone)").ToList();
+        shots = Shots(16f, s => false, boss).Where(f => f.shot.name == "EnemyBullet2(Clone)").ToList();
         Assert.Contains(shots, f => f.Aimed);
         Assert.Contains(shots, f => f.FliesAt(f.from + Vector3.down));
         int frames = 0;

@@ -156,7 +156,7 @@ public class EnemyType4 : MonoBehaviour
         damageAudioSource.volume = audioManager.GetSoundVolume();
 
         // The z offset of 60 is added here and used later as the Euler target of the death spin.
-        finalRotation = this.transform.position;
+        finalRotation = this.transform.eulerAngles;
         finalRotation.z += 60;
 
         finalScale = this.transform.localScale;

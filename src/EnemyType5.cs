@@ -239,9 +239,9 @@ public class EnemyType5 : MonoBehaviour
         audioManager = GameObject.Find("AudioManager").GetComponent<AudioManager>();
         damageNodes = GameObject.FindGameObjectsWithTag("DamageNode");
         damageAudioSource.volume = audioManager.GetSoundVolume();
-        // The z of this vector is used as a Euler angle, so the boss ends up rotated 60 degrees
-        // past its starting position z value.
-        finalRotation = transform.position;
+        // This is used as the Euler target of the death spin, so the boss ends up rotated 60
+        // degrees past its starting angle.
+        finalRotation = transform.eulerAngles;
         finalRotation.z += 60;
         finalScale = transform.localScale;
         // The chained assignment first lowers z by 0.6 and then copies it to x and y. From a scale

@@ -86,8 +86,8 @@ public class DamageCircle : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Shrinking runs only while the x scale is positive; a step can overshoot below zero and
-        // then the circle stops changing.
+        // Shrinking runs only while the x scale is positive; a step that would pass zero stops at
+        // zero.
         if (transform.localScale.x > 0f) {
             DecreaseDamageRadius();
         }
@@ -276,6 +276,9 @@ public class DamageCircle : MonoBehaviour
         } else {
             // When not firing it decays slowly, 0.5 per second.
             newScale.Set(newScale.x - (Time.deltaTime * 0.5f), newScale.y - (Time.deltaTime * 0.5f), newScale.z - (Time.deltaTime * 0.5f));
+        }
+        if (newScale.x < 0f) {
+            newScale.Set(0f, 0f, 0f);
         }
         scaleRadius = newScale.x;
         damageMultiplier = scaleRadius * 0.25f;

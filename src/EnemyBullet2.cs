@@ -141,8 +141,10 @@ public class EnemyBullet2 : MonoBehaviour
     public void SetFiredFromCutsceneEnemy(bool fromCEnemy) {
         firedFromCutsceneEnemy = fromCEnemy;
         if (firedFromCutsceneEnemy) {
-            // Multiplies the current scale, so repeated calls keep shrinking the bullet.
+            // Multiplies the current scale and the one it grows to, so repeated calls keep
+            // shrinking the bullet.
             transform.localScale *= 0.4f;
+            maxScale *= 0.4f;
             ParticleSystem.MainModule particles = bulletParticles.GetComponent<ParticleSystem>().main;
             particles.startColor = backgroundColor;
             GetComponent<SpriteRenderer>().color = Color.gray;

@@ -53,11 +53,8 @@ public class EnemyBullet2 : MonoBehaviour
             // with no NPCs about the bullet flies on the way it faces.
             if (targets.Length > 0 && targets[index])
             {
-                // A target above or level with the bullet is aimed at; if it is below, newPosition
-                // keeps its previous value (zero on a fresh bullet) and the angle comes out 0.
-                if (transform.position.y <= targets[index].transform.position.y) {
-                    newPosition = targets[index].transform.position - transform.position;
-                }
+                // The sprite faces the target the bullet is launched at, above or below it.
+                newPosition = targets[index].transform.position - transform.position;
             } else {
                 newPosition = transform.right;
             }

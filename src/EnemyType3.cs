@@ -608,7 +608,7 @@ public class EnemyType3 : MonoBehaviour
         }
 
         // Random chance to drop a weapon upgrade independent from other pickups
-        if (rand >= 150)
+        if (Random.Range(0, 301) >= 150)
         {
             Vector3 upgradePosition = transform.position;
             // Raised 2 units so it does not overlap a pickup spawned at the enemy's position.

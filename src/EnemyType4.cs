@@ -589,7 +589,7 @@ public class EnemyType4 : MonoBehaviour
             {
                 AimShot();
                 aimShotsFired += 1;
-                timeBetweenAimShots = defaultTimeBetweenSpread * phase2SpeedUp;
+                timeBetweenAimShots = defaultTimeBetweenAimShot * phase2SpeedUp;
                 if (aimShotsFired > aimShotTimes)
                 {
                     useAimShot = false;
@@ -690,7 +690,7 @@ public class EnemyType4 : MonoBehaviour
             {
                 AimShot();
                 aimShotsFired += 1;
-                timeBetweenAimShots = defaultTimeBetweenSpread * phase3SpeedUp;
+                timeBetweenAimShots = defaultTimeBetweenAimShot * phase3SpeedUp;
                 if (aimShotsFired > aimShotTimes)
                 {
                     useAimShot = false;

@@ -193,9 +193,9 @@ public class Asteroid : MonoBehaviour
             rigidbody2D.velocity = Vector3.Normalize(playerController.transform.position - transform.position) * speed;
         else {
             if (newVelocity != Vector3.zero)
-                rigidbody2D.velocity = Vector3.Normalize(newVelocity) * speed * Time.timeScale;
+                rigidbody2D.velocity = Vector3.Normalize(newVelocity) * speed;
             else
-                rigidbody2D.velocity = this.transform.right * speed * Time.timeScale;
+                rigidbody2D.velocity = this.transform.right * speed;
         }
     }
 

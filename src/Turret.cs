@@ -547,12 +547,12 @@ public class Turret : MonoBehaviour
         if(pointAtPlayer)
         {
             // Velocity to player
-            rigidbody2D.velocity = Vector3.Normalize(playerController.transform.position - transform.position) * speed * Time.timeScale;
+            rigidbody2D.velocity = Vector3.Normalize(playerController.transform.position - transform.position) * speed;
         }
         else
         {
             // A zero direction normalizes to zero, which leaves the turret stationary.
-            rigidbody2D.velocity = Vector3.Normalize(newVelocity) * speed * Time.timeScale;
+            rigidbody2D.velocity = Vector3.Normalize(newVelocity) * speed;
         }
     }
 }

@@ -30,9 +30,9 @@ public class Smoke : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The check stops when the last frame is the current one, so the last frame is replaced
-        // straight away by hiding, and an array of one frame never shows its frame.
-        if (index<smokeSprites.Length-1)
+        // The last frame still runs out its cooldown, so it shows for a full animation step
+        // before the sprite is hidden.
+        if (index<smokeSprites.Length-1 || animCooldown > 0)
         {
             if (animCooldown > 0)
             {

@@ -1164,9 +1164,9 @@ public class EnemyType5 : MonoBehaviour
 
     private void ShowSparks()
     {
-        // Random.Range with ints excludes the upper bound, so the last damage node is never
-        // chosen. The array must not be empty.
-        int randNode = Random.Range(0, damageNodes.Length - 1);
+        // Random.Range with ints excludes the upper bound, so any damage node may be chosen. The
+        // array must not be empty.
+        int randNode = Random.Range(0, damageNodes.Length);
         Vector3 sparkPosition = damageNodes[randNode].transform.position;
         Vector3 lightningRotation = transform.rotation.eulerAngles;
         sparkPosition.x += Random.Range(-1f, 1f);
@@ -1177,7 +1177,7 @@ public class EnemyType5 : MonoBehaviour
 
     private void ShowExplosion()
     {
-        int randNode = Random.Range(0, damageNodes.Length - 1);
+        int randNode = Random.Range(0, damageNodes.Length);
         GameObject newExplosion = Instantiate(explosion, damageNodes[randNode].transform.position, Quaternion.identity, damageNodes[randNode].transform);
     }
 

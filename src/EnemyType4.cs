@@ -817,14 +817,14 @@ public class EnemyType4 : MonoBehaviour
 
     void ShowSmoke()
     {
-        int randomNode = UnityEngine.Random.Range(0, damageNodes.Length - 1);
+        int randomNode = UnityEngine.Random.Range(0, damageNodes.Length);
         Instantiate(smoke, damageNodes[randomNode].transform.position, Quaternion.identity,
             damageNodes[randomNode].transform);
     }
 
     void ShowExplosion()
     {
-        int randomNode = UnityEngine.Random.Range(0, damageNodes.Length - 1);
+        int randomNode = UnityEngine.Random.Range(0, damageNodes.Length);
         Instantiate(explosion, damageNodes[randomNode].transform.position, Quaternion.identity,
             damageNodes[randomNode].transform);
     }

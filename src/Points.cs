@@ -122,9 +122,7 @@ public class Points : MonoBehaviour
 
     public void SetPoints(int points)
     {
-        // This writes to a UI Text component, while every other method here reads and writes the
-        // TextMesh.
-        gameObject.GetComponent<Text>().text = points.ToString();
+        gameObject.GetComponent<TextMesh>().text = points.ToString();
     }
 
 }

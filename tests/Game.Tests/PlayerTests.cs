@@ -320,9 +320,8 @@ public class PlayerTests
     public void Score_PointsPopUpsAddUpAndBringCratesAndALife()
     {
         Play();
-        TextMesh points = Drop(Loot<EnemyType1>("enemyType1", "points"), 0f, 0f).GetComponent<TextMesh>();
-        points.text = "150000";
-        points = Drop(Loot<EnemyType1>("enemyType1", "points"), 0f, 1.5f).GetComponent<TextMesh>();
+        Drop(Loot<EnemyType1>("enemyType1", "points"), 0f, 0f).GetComponent<Points>().SetPoints(150000);
+        TextMesh points = Drop(Loot<EnemyType1>("enemyType1", "points"), 0f, 1.5f).GetComponent<TextMesh>();
         points.GetComponent<Points>().SetIsBonus(true);
         points.text = "Skill Bonus: 100000";
         Engine.Run(1f);

@@ -1013,7 +1013,8 @@ public class UIController : MonoBehaviour
 
             foreach (Image imageComponent in images)
             {
-                if (imageComponent.gameObject.activeSelf && imageComponent.name != "Cutscene1TopPanel" && imageComponent.name != "Cutscene1BottomPanel")
+                if (imageComponent.gameObject.activeSelf && imageComponent.name != "FadePanel" && imageComponent.name != "Cutscene1TopPanel" &&
+                    imageComponent.name != "Cutscene1BottomPanel")
                 {
                     // Restored colours are chosen by substring of the object name, with Mask
                     // checked first. A name holding both Mask and Health therefore turns black.

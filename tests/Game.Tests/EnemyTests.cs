@@ -507,6 +507,12 @@ public class EnemyTests
         Text score = GameObject.FindGameObjectWithTag("PlayerScore").GetComponent<Text>();
         GameObject top = Build.Get<GameObject>(ui, "topCutscenePanel"), bottom = Build.Get<GameObject>(ui, "bottomCutscenePanel");
         float topRest = top.transform.position.y, bottomRest = bottom.transform.position.y;
+        // Hidden and shown again while the level fades in, the HUD leaves the fade panel black.
+        Image fade = Find<Image>("FadePanel");
+        Color fading = fade.color;
+        ui.HideHUD(true);
+        ui.HideHUD(false);
+        Assert.Equal(fading, fade.color);
         Engine.Run(3.5f);
         // The HUD fades out, the borders close in, and small grey allies fly down behind the field.
         Assert.Equal(Color.clear, score.color);

@@ -1903,6 +1903,7 @@ public class UIController : MonoBehaviour
                 playerLifeText.SetActive(false);
                 break;
             case 3:
+                playerLife2.SetActive(true);
                 playerLife3.SetActive(true);
                 playerLife4.SetActive(false);
                 playerLifeText.SetActive(false);

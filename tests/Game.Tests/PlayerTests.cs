@@ -286,8 +286,11 @@ public class PlayerTests
     [Fact]
     public void DamageAndLives_DeathRespawnWithShieldThenGameOver()
     {
+        // Three lives carried in show three icons.
+        UIController ui = Play(("CurrentLives", 3));
+        Assert.Equal(new[] { true, true, true, false }, new[] { 1, 2, 3, 4 }.Select(i => Build.Get<GameObject>(ui, "playerLife" + i).activeSelf));
         // Carried in with one life: the first death spends it on the respawn, the second ends the game.
-        UIController ui = Play(("CurrentLives", 1));
+        ui = Play(("CurrentLives", 1));
         PlayerController ship = Find<PlayerController>("Player1");
         Shoot(1);
         Engine.Run(0.5f);

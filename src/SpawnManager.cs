@@ -1837,7 +1837,8 @@ public class SpawnManager : MonoBehaviour
     }
     private void SpawnAsteroids(GameObject asteroidType, int minAsteroids = 1, int maxAsteroids = 1)
     {
-        int numberToSpawn = Random.Range(minAsteroids, maxAsteroids);
+        // The integer Random.Range excludes its upper bound, so the +1 makes maxAsteroids reachable.
+        int numberToSpawn = Random.Range(minAsteroids, maxAsteroids + 1);
         for (int i = 0; i < numberToSpawn; i++)
         {
             // Get a random spawn node 
@@ -1917,7 +1918,7 @@ public class SpawnManager : MonoBehaviour
     }
     private void SpawnRescuePod(int minPods = 1, int maxPods = 1)
     {
-        int numberToSpawn = Random.Range(minPods, maxPods);
+        int numberToSpawn = Random.Range(minPods, maxPods + 1);
         for (int i = 0; i < numberToSpawn; i++)
         {
             // Spawn the pods
@@ -1926,7 +1927,7 @@ public class SpawnManager : MonoBehaviour
     }
     private void SpawnEnemyTransport(int minTransports = 1, int maxTransports = 1)
     {
-        int numberToSpawn = Random.Range(minTransports, maxTransports);
+        int numberToSpawn = Random.Range(minTransports, maxTransports + 1);
         for (int i = 0; i < numberToSpawn; i++)
         {
 
@@ -2064,7 +2065,7 @@ public class SpawnManager : MonoBehaviour
     {
         // Spawns extra lives at random pod nodes, using the same count range form as the other
         // spawners.
-        int numberToSpawn = Random.Range(minLives, maxLives);
+        int numberToSpawn = Random.Range(minLives, maxLives + 1);
         for (int i = 0; i < numberToSpawn; i++)
         {
             Instantiate(extraLife, rescuePodNodes[Random.Range(0, rescuePodNodes.Length - 1)].transform.position, Quaternion.identity);

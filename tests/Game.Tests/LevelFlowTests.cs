@@ -227,6 +227,21 @@ public class LevelFlowTests
         GameObject boss = GameObject.Find("EnemyType4(Clone)");
         Assert.True(boss.transform.position.y > 20f);
         Assert.Equal(new[] { boss }, GameObject.FindGameObjectsWithTag("Enemy"));
+        // Any other scene runs endless waves, each with up to two asteroids and a turret.
+        Engine.RegisterScene("Endless", LevelScene.Build);
+        SceneManager.LoadSceneAsync("Endless");
+        Engine.Run(3.5f);
+        SpawnManager spawner = Find<SpawnManager>("SpawnManager");
+        int[] rocks = new int[8], turrets = new int[8];
+        for (int wave = 0; wave < 8; wave++)
+        {
+            int rocksBefore = Object.FindObjectsOfType(typeof(Asteroid)).Length, turretsBefore = Object.FindObjectsOfType(typeof(Turret)).Length;
+            Build.Set(spawner, "waveSpawnDelay", 0f);
+            Engine.Step();
+            rocks[wave] = Object.FindObjectsOfType(typeof(Asteroid)).Length - rocksBefore;
+            turrets[wave] = Object.FindObjectsOfType(typeof(Turret)).Length - turretsBefore;
+        }
+        Assert.Equal((2, 1), (rocks.Max(), turrets.Max()));
     }
 
     [Fact]

@@ -200,23 +200,26 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default;
         }
 
-        /// <summary>This object's components and those of its active children, depth first.</summary>
-        public T[] GetComponentsInChildren<T>()
+        /// <summary>
+        /// This object's components and those of its children active in the hierarchy (or of all its
+        /// children when includeInactive is set), depth first.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            Collect(this, found, true);
+            Collect(this, found, true, includeInactive);
             return found.ToArray();
         }
 
-        private static void Collect<T>(GameObject go, List<T> found, bool root)
+        private static void Collect<T>(GameObject go, List<T> found, bool root, bool includeInactive)
         {
-            if (!root && !go.activeSelf)
+            if (!root && !includeInactive && !go.activeInHierarchy)
                 return;
             foreach (Component c in go.components)
                 if (c is T t && !c.destroyed)
                     found.Add(t);
             foreach (Transform child in go.transform.children)
-                Collect(child.gameObject, found, false);
+                Collect(child.gameObject, found, false, includeInactive);
         }
 
         public static GameObject Find(string name)
@@ -269,7 +272,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 
-        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>()
         {

@@ -62,21 +62,22 @@ public class Level1Controls : MonoBehaviour
         spawnManager = GameObject.Find( "SpawnManager" ).GetComponent<SpawnManager>();
         uiController = GameObject.Find( "HUD" ).GetComponent<UIController>();
 
+        // The canvases start hidden, so their children are gathered with the inactive ones.
         // Move Controls
-        moveCanvasChildren = moveCanvas.GetComponentsInChildren<Image>();
-        moveSpriteChildren = moveCanvas.GetComponentsInChildren<SpriteRenderer>();
+        moveCanvasChildren = moveCanvas.GetComponentsInChildren<Image>( true );
+        moveSpriteChildren = moveCanvas.GetComponentsInChildren<SpriteRenderer>( true );
 
         // Fire Controls
-        fireCanvasChildren = fireCanvas.GetComponentsInChildren<Image>();
-        fireSpriteChildren = fireCanvas.GetComponentsInChildren<SpriteRenderer>();
+        fireCanvasChildren = fireCanvas.GetComponentsInChildren<Image>( true );
+        fireSpriteChildren = fireCanvas.GetComponentsInChildren<SpriteRenderer>( true );
 
         // Overdrive Controls
-        overdriveCanvasChildren = overdriveCanvas.GetComponentsInChildren<Image>();
-        overdriveSpriteChildren = overdriveCanvas.GetComponentsInChildren<SpriteRenderer>();
+        overdriveCanvasChildren = overdriveCanvas.GetComponentsInChildren<Image>( true );
+        overdriveSpriteChildren = overdriveCanvas.GetComponentsInChildren<SpriteRenderer>( true );
 
         // Pause Controls
-        pauseCanvasChildren = pauseCanvas.GetComponentsInChildren<Image>();
-        pauseSpriteChildren = pauseCanvas.GetComponentsInChildren<SpriteRenderer>();
+        pauseCanvasChildren = pauseCanvas.GetComponentsInChildren<Image>( true );
+        pauseSpriteChildren = pauseCanvas.GetComponentsInChildren<SpriteRenderer>( true );
     }
 
     private void Update()

@@ -167,7 +167,9 @@ public class LevelFlowTests
         Assert.True(Shown("moveCanvas"));
         Assert.False(Shown("fireCanvas"));
         Engine.SetAxis("Horizontal", 0.2f);
-        Engine.Run(3f);
+        Engine.Run(1f);
+        Assert.True(Shown("moveCanvas"));
+        Engine.Run(2f);
         Assert.False(Shown("moveCanvas"));
         Engine.SetAxis("Horizontal", 0f);
         // The fire hint waits for the first enemies, the overdrive hint for a full meter.

@@ -1757,7 +1757,7 @@ public class SpawnManager : MonoBehaviour
                                 break;
                             case 2:
                                 // Spawn an enemy at node down the right
-                                tempEnemy = Instantiate(enemyType, spawnNodes[Random.Range(0, spawnNodes.Length - 1)].transform.position, Quaternion.Euler(downAngle));
+                                tempEnemy = Instantiate(enemyType, spawnNodes[Random.Range(0, spawnNodes.Length)].transform.position, Quaternion.Euler(downAngle));
                                 break;
                         }
                         break;
@@ -1797,7 +1797,7 @@ public class SpawnManager : MonoBehaviour
             else
             {
                 // Spawn an enemy at a random spawn node that's equal to or less than the length of the enemySpawnNodes array
-                tempEnemy = Instantiate(enemyType, spawnNodes[Random.Range(0, spawnNodes.Length - 1)].transform.position, Quaternion.Euler(downAngle));
+                tempEnemy = Instantiate(enemyType, spawnNodes[Random.Range(0, spawnNodes.Length)].transform.position, Quaternion.Euler(downAngle));
             }
             // Add the enemy to the enemies array
             enemies.Add(tempEnemy);
@@ -1842,7 +1842,7 @@ public class SpawnManager : MonoBehaviour
         for (int i = 0; i < numberToSpawn; i++)
         {
             // Get a random spawn node 
-            int spawnNode = Random.Range(0, asteroidSpawnNodes.Length - 1);
+            int spawnNode = Random.Range(0, asteroidSpawnNodes.Length);
             // Get a random number between 0 and 100
             int angleToPlayer = Random.Range(0, 100);
             Vector3 direction = Vector3.zero;
@@ -1922,7 +1922,7 @@ public class SpawnManager : MonoBehaviour
         for (int i = 0; i < numberToSpawn; i++)
         {
             // Spawn the pods
-            Instantiate(rescuePod, rescuePodNodes[Random.Range(0, rescuePodNodes.Length - 1)].transform.position, Quaternion.identity);
+            Instantiate(rescuePod, rescuePodNodes[Random.Range(0, rescuePodNodes.Length)].transform.position, Quaternion.identity);
         }
     }
     private void SpawnEnemyTransport(int minTransports = 1, int maxTransports = 1)
@@ -1932,7 +1932,7 @@ public class SpawnManager : MonoBehaviour
         {
 
             // For some reason the transport spawns 90 degrees off from what it seems like the rotation should be
-            Instantiate(enemyTransport, transportNodes[Random.Range(0, transportNodes.Length - 1)].transform.position, Quaternion.Euler(new Vector3(0, 0, 90)));
+            Instantiate(enemyTransport, transportNodes[Random.Range(0, transportNodes.Length)].transform.position, Quaternion.Euler(new Vector3(0, 0, 90)));
         }
     }
     // Spawn allies
@@ -2068,7 +2068,7 @@ public class SpawnManager : MonoBehaviour
         int numberToSpawn = Random.Range(minLives, maxLives + 1);
         for (int i = 0; i < numberToSpawn; i++)
         {
-            Instantiate(extraLife, rescuePodNodes[Random.Range(0, rescuePodNodes.Length - 1)].transform.position, Quaternion.identity);
+            Instantiate(extraLife, rescuePodNodes[Random.Range(0, rescuePodNodes.Length)].transform.position, Quaternion.identity);
         }
     }
     public int GetEnemyCount()

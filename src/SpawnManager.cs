@@ -51,6 +51,7 @@ public class SpawnManager : MonoBehaviour
     private Vector3 rightAllySpawnPosition = new Vector3(2.0f, -23.0f, -0.03f);
     private const int maxAllies = 2;
     private int currentAllies;
+    private GameObject leftAlly;
     private bool leftAllyAlive;
     private bool rightAllyAlive;
     private GameObject currentCrate;
@@ -1938,11 +1939,12 @@ public class SpawnManager : MonoBehaviour
     // Spawn allies
     public void SpawnAllies()
     {
-        // Spawn left
+        // Spawn left, also when the left ally is lost while the right one lives
         GameObject tempAlly = null;
-        if (currentAllies % 2 == 0)
+        if (currentAllies % 2 == 0 || leftAlly == null)
         {
             tempAlly = Instantiate(npc, leftAllySpawnPosition, Quaternion.identity);
+            leftAlly = tempAlly;
             tempAlly.GetComponent<Cutscene1AI>().enabled = false;
             tempAlly.GetComponent<NPCController>().SetTargetPosition(npcLeftFollowPosition);
         }

@@ -557,7 +557,7 @@ public class UIController : MonoBehaviour
         {
             ScalePointsText();
         }
-        if(playerCurrentHealth < alwaysVisibleThreshold)
+        if(playerCurrentHealth < alwaysVisibleThreshold && !playerIsDead)
         {
             if(remainingTimeUntilSparks > 0f)
             {

@@ -1392,7 +1392,7 @@ public class UIController : MonoBehaviour
             {
                 playerCurrentHealth = playerCurrentMaxHealth;
             }
-            else if (playerCurrentHealth > alwaysVisibleThreshold)
+            if (playerCurrentHealth > alwaysVisibleThreshold)
             {
                 ionMaterial.SetColor("_EmissionColor", defaultIonColor);
             }

@@ -368,7 +368,7 @@ public class PauseOptions : MonoBehaviour {
 		cameraShake.SetPauseShake(false);
 
 		if (mouseMoveToggle.isOn) {
-			if (!Cursor.visible) {
+			if (Cursor.lockState != CursorLockMode.Confined) {
 				Cursor.lockState = CursorLockMode.Confined;
 				Cursor.visible = true;
 			}

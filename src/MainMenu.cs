@@ -157,6 +157,7 @@ public class MainMenu : MonoBehaviour
             ControlsBack();
             CreditsBack();
 
+            deleteHighScoresButton.SetActive(false);
             EventSystem.current.SetSelectedGameObject(quitConfirmNoButton);
         }
     }
@@ -237,6 +238,10 @@ public class MainMenu : MonoBehaviour
 
             deleteHighScoresButton.SetActive(true);
             EventSystem.current.SetSelectedGameObject(deleteHighScoresButton);
+        }
+        else
+        {
+            deleteHighScoresButton.SetActive(false);
         }
 
     }

@@ -101,7 +101,7 @@ public class PauseOptions : MonoBehaviour {
 		audioManager = GameObject.Find("AudioManager").GetComponent<AudioManager>();
 
 		if (mouseMoveToggle.isOn) {
-			if (!Cursor.visible) {
+			if (Cursor.lockState != CursorLockMode.Confined) {
 				Cursor.lockState = CursorLockMode.Confined;
 				Cursor.visible = true;
 			}

@@ -208,8 +208,8 @@ public class EndLevel: MonoBehaviour
             // if panel is on do nothing to cursor. player shouldnt see it
             if (EndOfLevelPanel.activeSelf == true)
             {
-                // Both branches do the same thing, so while the panel is up the cursor is always
-                // unlocked and visible.
+                // While the panel is up the cursor is unlocked; moving the mouse shows it, else it
+                // stays as the panel left it (hidden for a controller).
                 if ((Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0) && sceneName != "Level3")
                 {
                     Cursor.lockState = CursorLockMode.None;
@@ -218,7 +218,6 @@ public class EndLevel: MonoBehaviour
                 else
                 {
                     Cursor.lockState = CursorLockMode.None;
-                    Cursor.visible = true;
                 }
             }
 

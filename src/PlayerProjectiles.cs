@@ -593,17 +593,16 @@ public class PlayerProjectiles : MonoBehaviour
     }
 
     /// <summary>
-    /// PlayOneShot is called every frame the beams are up, so the overlapping instances stack on
-    /// laserAudioSource. The Stop inside the check only runs when the source is already silent.
+    /// This is called every frame the beams are up, so the clip is started only while
+    /// laserAudioSource is silent; one instance plays at a time instead of a new one each frame.
     /// </summary>
     private void PlayLaserBeamClip()        // plays laser beam clip
     {
         // overdrive beam has its own audio source to let overdrive beam be played over normal bullets
         if (!laserAudioSource.isPlaying)
         {
-            laserAudioSource.Stop();
+            laserAudioSource.PlayOneShot(laserBeamClip);
         }
-        laserAudioSource.PlayOneShot(laserBeamClip);
     }
 
     public void StopLaserBeamClip()

@@ -153,11 +153,16 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// A one-shot plays over what the source plays, counts as playing, and is layered on the ones
+    /// still playing until Stop; no clip ends on its own.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         private float sourceVolume = 1f;
         private bool playing;
         private bool paused;
+        private int oneShots;
 
         public AudioClip clip { get; set; }
 
@@ -180,6 +185,7 @@ namespace UnityEngine
         {
             playing = false;
             paused = false;
+            oneShots = 0;
         }
 
         public void Pause()
@@ -202,6 +208,8 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
+            playing = true;
+            oneShots++;
         }
     }
 

@@ -253,6 +253,8 @@ public class PlayerTests
             Engine.Run(life - 0.3f);
             Assert.NotNull(GameObject.Find("Shield"));
             Assert.Empty(All("FullPower(Clone)"));
+            // The beams' sound plays as one clip, not a fresh copy each frame.
+            Assert.Equal(1, Build.Get<int>(Build.Get<AudioSource>(Find<PlayerProjectiles>("Player1"), "laserAudioSource"), "oneShots"));
             Assert.InRange(ui.GetCurrentOverdriveAmount(), 10f, 30f);
             Engine.Run(0.4f);
             Assert.Null(GameObject.Find("Shield"));

@@ -110,8 +110,8 @@ public class CannonUpgrade : MonoBehaviour
             bool npcFirstTouch = false;
             bool touchingNPC = false;
             UIController hudScript = GameObject.Find("HUD").GetComponent<UIController>();
-            // An NPC that is fighting with the player or sits on layer 14 upgrades every NPC, with
-            // no fighting check per NPC.
+            // An NPC that is fighting with the player or sits on layer 14 upgrades itself and the
+            // NPCs fighting with the player.
             if(collision.GetComponent<npcProjectiles>().GetFightingWithPlayer() || collision.GetComponent<NPCController>().GetLayer() == 14) {
                 hudScript.PlayItemClip();
                 GameObject[] npcPool = GameObject.FindGameObjectsWithTag("NPC");
@@ -124,8 +124,11 @@ public class CannonUpgrade : MonoBehaviour
                         npcFirstTouch = true;
                         touchingNPC = true;
                     }
-                    npc.GetComponent<npcProjectiles>().ChangeBulletToCannon();
-                    npc.GetComponent<npcProjectiles>().UpgradeBullet();
+                    if (npc == collision.gameObject || npc.GetComponent<npcProjectiles>().GetFightingWithPlayer())
+                    {
+                        npc.GetComponent<npcProjectiles>().ChangeBulletToCannon();
+                        npc.GetComponent<npcProjectiles>().UpgradeBullet();
+                    }
                 }
                 NPCIntroText introTextScript = collision.GetComponent<NPCIntroText>();
                 // Touching a pickup closes that NPC's intro panel if it has one.

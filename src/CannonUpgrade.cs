@@ -130,6 +130,14 @@ public class CannonUpgrade : MonoBehaviour
                         npc.GetComponent<npcProjectiles>().UpgradeBullet();
                     }
                 }
+                // An ally fighting with the player takes it for the player as well, as the other
+                // weapon pickups do; a layer 14 NPC keeps it to itself.
+                if (collision.GetComponent<npcProjectiles>().GetFightingWithPlayer())
+                {
+                    PlayerProjectiles playerProjectilesScript = GameObject.Find("Player1").GetComponent<PlayerProjectiles>();
+                    playerProjectilesScript.ChangeBulletToCannon();
+                    playerProjectilesScript.UpgradeBullet();
+                }
                 NPCIntroText introTextScript = collision.GetComponent<NPCIntroText>();
                 // Touching a pickup closes that NPC's intro panel if it has one.
                 if (introTextScript)

@@ -210,8 +210,8 @@ public class PlayerTests
         Engine.Run(2f);
         Assert.Equal("5000", Score);
 
-        // While a second ally still flies in, the first flies into a cannon pickup: the second, not
-        // fighting yet, is left as it is.
+        // While a second ally still flies in, the first flies into a cannon pickup: the player
+        // switches with it, the second, not fighting yet, is left as it is.
         Drop(Loot<EnemyType1>("enemyType1", "plasmaUpgrade"), 0f, 3f);
         Engine.Run(1f);
         Find<SpawnManager>("SpawnManager").SpawnAllies();
@@ -220,6 +220,7 @@ public class PlayerTests
         pickup = Object.Instantiate(Loot<EnemyType1>("enemyType1", "cannonUpgrade"), ally.transform.position + new Vector3(0f, 1.5f, 0f), Quaternion.identity);
         Engine.Run(0.1f);
         Assert.False(pickup);
+        Assert.Equal("Cannon", weapon.GetBulletType());
         Assert.Equal(1, Build.Get<int>(incoming, "bulletLevel"));
     }
 

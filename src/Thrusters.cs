@@ -83,20 +83,20 @@ public class Thrusters : MonoBehaviour
     {
         if (useImage && !useBlue)
         {
-            thrusterImage.sprite = normalThrusters[Random.Range(0, normalThrusters.Length - 1)];
+            thrusterImage.sprite = normalThrusters[Random.Range(0, normalThrusters.Length)];
         }
         else if (useBlue)
         {
-            thrusterImage.sprite = flyThrusters[Random.Range(0, flyThrusters.Length - 1)];
+            thrusterImage.sprite = flyThrusters[Random.Range(0, flyThrusters.Length)];
         }
         else
         {
-            spriteRenderer.sprite = normalThrusters[Random.Range(0, normalThrusters.Length - 1)];
+            spriteRenderer.sprite = normalThrusters[Random.Range(0, normalThrusters.Length)];
         }
     }
     
     void GetNewFlySprite()
     {
-        spriteRenderer.sprite = flyThrusters[Random.Range(0, flyThrusters.Length - 1)];
+        spriteRenderer.sprite = flyThrusters[Random.Range(0, flyThrusters.Length)];
     }
 }

@@ -547,16 +547,18 @@ public class EnemyTests
         SpawnManager spawner = Play("Level2");
         UIController ui = Find<UIController>("HUD");
         PlayerController player = Find<PlayerController>("Player1");
-        // The thrusters flicker through their flames, and through the fast ones when flying fast.
+        // The thrusters flicker through their flames, the last as well, and through the fast ones
+        // when flying fast.
         Thrusters centre = Find<Thrusters>("CentreThruster");
         SpriteRenderer flame = centre.GetComponent<SpriteRenderer>();
         HashSet<Sprite> flames = new HashSet<Sprite>();
-        for (int frame = 0; frame < 30; frame++)
+        for (int frame = 0; frame < 600; frame++)
         {
             Engine.Step();
             flames.Add(flame.sprite);
         }
-        Assert.True(flames.Count > 3 && flames.All(Build.Get<Sprite[]>(centre, "normalThrusters").Contains));
+        Sprite[] normal = Build.Get<Sprite[]>(centre, "normalThrusters");
+        Assert.True(flames.Count > 3 && flames.All(normal.Contains) && flames.Contains(normal[^1]));
         player.EnableThrusters(true);
         Engine.Run(0.1f);
         Assert.Contains(flame.sprite, Build.Get<Sprite[]>(centre, "flyThrusters"));

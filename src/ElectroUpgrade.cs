@@ -116,13 +116,12 @@ public class ElectroUpgrade : MonoBehaviour
             }
             Destroy(gameObject);
         }
-        else if(collision.tag == "NPC")
+        else if(collision.tag == "NPC" && collision.GetComponent<npcProjectiles>().GetFightingWithPlayer())
         {
             bool npcFirstTouch = false;
             bool touchingNPC = false;
             UIController hudScript = GameObject.Find("HUD").GetComponent<UIController>();
-            // The item sound plays on any NPC touch, even if no NPC qualifies and the pickup
-            // survives.
+            // Only an NPC fighting with the player takes the pickup, as with the shield pickup.
             hudScript.PlayItemClip();
             GameObject[] npcPool = GameObject.FindGameObjectsWithTag("NPC");
             foreach (GameObject npc in npcPool)

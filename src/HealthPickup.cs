@@ -109,7 +109,7 @@ public class HealthPickup : MonoBehaviour
 
             Destroy(gameObject);
         }
-        else if (collision.tag == "NPC")
+        else if (collision.tag == "NPC" && collision.GetComponent<npcProjectiles>().GetFightingWithPlayer())
         {
             bool healPlayer = false;
             bool destroyPickup = false;

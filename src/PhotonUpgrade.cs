@@ -105,7 +105,7 @@ public class PhotonUpgrade : MonoBehaviour
 
             Destroy(gameObject);
 
-        } else if(collision.tag == "NPC") {
+        } else if(collision.tag == "NPC" && collision.GetComponent<npcProjectiles>().GetFightingWithPlayer()) {
             bool firstNPCProcessed = false;
             // Set only when some NPC is allied. If none is, the pickup is not destroyed and stays
             // in the scene.

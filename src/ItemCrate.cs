@@ -130,15 +130,14 @@ public class ItemCrate : MonoBehaviour
         // always do.
         if ( collision.tag == "PlayerBullet" || ( collision.tag == "PlasmaBullet" && gameObject.layer != LayerMask.NameToLayer( "Cutscene" ) ) )
         {
-            // The flag keeps a second trigger in the same frame from spawning loot twice before
-            // Destroy takes effect.
+            // The flag keeps a second trigger in the same frame from spawning loot and an
+            // explosion twice before Destroy takes effect.
             if ( !lootSpawned )
             {
                 SpawnLoot();
                 lootSpawned = true;
+                Explode();
             }
-
-            Explode();
 
             Destroy( gameObject );
         }

@@ -312,6 +312,7 @@ public class PlayerProjectiles : MonoBehaviour
             {
                 // fire a bullet
                 PlayFireBulletParticles();
+                firingCooldown = 0.0f;     // the held fire below spawns the volley this frame
 
                 // decides that fire button is on cooldown
                 if (!axisInUse)
@@ -325,9 +326,8 @@ public class PlayerProjectiles : MonoBehaviour
                 axisInUse = false;
             }
 
-            // Held fire runs on the cooldown. The first shot after holding only fires once the
-            // cooldown from the previous reset has run out, because the press handler above spawns
-            // particles but no bullets.
+            // Held fire runs on the cooldown. A fresh press has cleared the cooldown above, so its
+            // first volley spawns at once.
             if (Input.GetButton("Jump") || (Input.GetAxis("Fire") > 0) || Input.GetMouseButton(0))
             {
                 if (firingCooldown > 0.0f)     // make sure firing delay cooldown is up before firing the next bullet

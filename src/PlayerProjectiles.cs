@@ -580,16 +580,16 @@ public class PlayerProjectiles : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the bullet clips, this one stops whatever the damage source is playing first, so
-    /// repeated attempts without overdrive restart the sound instead of stacking it.
+    /// This is called every frame the overdrive input is held without overdrive, so the clip is
+    /// started only while the damage source is silent; it plays out instead of restarting or
+    /// stacking each frame.
     /// </summary>
     private void PlayNoOverdriveClip()      // plays no overdrive clip
     {
-        if (damageAudioSource.isPlaying)
+        if (!damageAudioSource.isPlaying)
         {
-            damageAudioSource.Stop();
+            damageAudioSource.PlayOneShot(noOverdriveClip);
         }
-        damageAudioSource.PlayOneShot(noOverdriveClip);
     }
 
     /// <summary>

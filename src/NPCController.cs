@@ -160,10 +160,10 @@ public class NPCController : MonoBehaviour
 
     public void SetMoveToPosition(bool move)
     {
-        moveToPlayer = true;
-        // The collider stays off while the ship flies into formation and is turned back on only
-        // when it arrives.
-        GetComponent<BoxCollider2D>().enabled = false;
+        moveToPlayer = move;
+        // The collider stays off while the ship flies into formation and is turned back on when
+        // it arrives or the move is called off.
+        GetComponent<BoxCollider2D>().enabled = !move;
     }
 
     private void GetIntoPosition()

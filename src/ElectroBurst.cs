@@ -177,19 +177,20 @@ public class ElectroBurst : MonoBehaviour
     }
 
     /// <summary>
-    /// Compares only neighbouring pairs and keeps the last i where targets[i] is closer than
-    /// targets[i-1], which is not always the overall nearest.
+    /// Compares each target with the pick so far and keeps the nearest one still alive; a
+    /// destroyed entry is picked only when every target is destroyed.
     /// </summary>
     private void PickTarget()
     {
         int size = targets.Length;
         if (size > 1)
         {
+            index = 0;
             for (int i = 1; i < size; i++)
             {
-                if (targets[i] && targets[i - 1])
+                if (targets[i] && targets[index])
                 {
-                    if (Vector3.Distance(transform.position, targets[i].transform.position) < Vector3.Distance(transform.position, targets[i - 1].transform.position))
+                    if (Vector3.Distance(transform.position, targets[i].transform.position) < Vector3.Distance(transform.position, targets[index].transform.position))
                     {
                         index = i;
                     }
@@ -197,9 +198,6 @@ public class ElectroBurst : MonoBehaviour
                 else if (targets[i])
                 {
                     index = i;
-                } else
-                {
-                    index = i - 1;
                 }
             }
         }
@@ -219,8 +217,8 @@ public class ElectroBurst : MonoBehaviour
         }
         else
         {
-            // A lost target triggers a new pick from the same array, which can land on a destroyed
-            // entry again.
+            // A lost target triggers a new pick from the same array, which lands on a destroyed
+            // entry again only when all are destroyed.
             PickTarget();
         }
         // Speed rises 15 per unit of timeAlive: at 1 s alive (timeAlive 5) it is 30 + 75 = 105.

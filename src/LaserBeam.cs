@@ -349,6 +349,7 @@ public class LaserBeam : MonoBehaviour
         animCooldown = defaultAnimCooldown;
         animationRate = defaultAnimationRate;
         index = 0;
+        reverseFrames = false;
     }
 
     /// <summary>

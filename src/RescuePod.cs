@@ -177,9 +177,9 @@ public class RescuePod : MonoBehaviour
 
     private void OnBecameInvisible()
     {
-        // Off screen the value is set faster, but velocity is applied only once in Start, so it
-        // has no effect unless DriftDownwards runs again.
+        // Off screen the pod drifts faster; the new rate is applied to the velocity at once.
         driftRate = 10f;
+        DriftDownwards();
     }
 
     private void OnBecameVisible()

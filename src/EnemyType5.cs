@@ -437,8 +437,9 @@ public class EnemyType5 : MonoBehaviour
 
     private void PlayLaserBeamClip()
     {
-        // Pause is checked here because this is called every frame while the beam is active.
-        if (!pauseOptions.GetIsPaused())
+        // Pause is checked here because this is called every frame while the beam is active; the
+        // clip starts only while the source is silent, so one copy plays instead of one a frame.
+        if (!pauseOptions.GetIsPaused() && !laserAudioSource.isPlaying)
         {
             laserAudioSource.PlayOneShot(laserBeamClip);
         }

@@ -378,6 +378,8 @@ public class EnemyTests
         float unhurt = health();
         Engine.Run(0.5f);
         Assert.InRange(unhurt - health(), 29f, 30f);
+        // The beam's sound plays as one clip, not a fresh copy each frame.
+        Assert.Equal(1, Build.Get<int>(Build.Get<AudioSource>(script, "laserAudioSource"), "oneShots"));
         Engine.SetAxis("Horizontal", 1f);
         Engine.Run(0.6f);
         Engine.SetAxis("Horizontal", 0f);

@@ -447,7 +447,7 @@ public class EnemyType4 : MonoBehaviour
 
         if(remainingChainShotCooldown > 0)
         {
-            remainingChainShotCooldown -= Time.deltaTime;
+            ReduceChainShotCooldown();
         }
         else
         {
@@ -516,7 +516,7 @@ public class EnemyType4 : MonoBehaviour
 
         if(remainingChainShotCooldown > 0)
         {
-            remainingChainShotCooldown -= Time.deltaTime;
+            ReduceChainShotCooldown();
         }
         else
         {
@@ -617,7 +617,7 @@ public class EnemyType4 : MonoBehaviour
 
         if(remainingChainShotCooldown > 0)
         {
-            remainingChainShotCooldown -= Time.deltaTime;
+            ReduceChainShotCooldown();
         }
         else
         {

@@ -612,7 +612,7 @@ public class EnemyType5 : MonoBehaviour
         //if we're not shooting the chain shot and the laser beam isn't active
         if (!useLaserBeam && remainingChainShotCooldown > 0)
         {
-            remainingChainShotCooldown -= Time.deltaTime;
+            ReduceChainShotCooldown();
         }
         else if (!useLaserBeam && remainingChainShotCooldown <= 0)
         {
@@ -722,7 +722,7 @@ public class EnemyType5 : MonoBehaviour
         //if we're not shooting the chain shot and the laser beam isn't active
         if (!useLaserBeam && remainingChainShotCooldown > 0)
         {
-            remainingChainShotCooldown -= Time.deltaTime;
+            ReduceChainShotCooldown();
         }
         else if (!useLaserBeam && remainingChainShotCooldown <= 0)
         {
@@ -854,7 +854,7 @@ public class EnemyType5 : MonoBehaviour
 
         if (remainingChainShotCooldown > 0)
         {
-            remainingChainShotCooldown -= Time.deltaTime;
+            ReduceChainShotCooldown();
         }
         else
         {

@@ -358,7 +358,7 @@ public class SpawnManager : MonoBehaviour
         }
         // Destroyed Unity objects compare equal to null, so this drops dead enemies. Every
         // "enemies.Count == 0" check that ends a wave depends on this pruning.
-        enemies.RemoveAll((GameObject) => GameObject == null);
+        enemies.RemoveAll((enemy) => enemy == null);
     }
     public int GetLevel1CurrWave()
     {

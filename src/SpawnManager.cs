@@ -464,47 +464,47 @@ public class SpawnManager : MonoBehaviour
                         {
                             // This first enemy stays on the normal layer and is listed, so it can
                             // be fought right away. It settles 21 units below the node.
-                            Vector3 enemy = GameObject.Find("BossSpawnNode").transform.position;
+                            Vector3 position = GameObject.Find("BossSpawnNode").transform.position;
                             // Spawn genericEnemy
-                            GameObject tempEnemy = Instantiate(enemyType1, enemy, Quaternion.Euler(downAngle));
+                            GameObject tempEnemy = Instantiate(enemyType1, position, Quaternion.Euler(downAngle));
                             enemies.Add(tempEnemy);
-                            enemy.y -= 21;
+                            position.y -= 21;
                             tempEnemy.GetComponent<EnemyType1>().SetShouldMove(false);
-                            tempEnemy.GetComponent<EnemyType1>().SetTargetPosition(enemy);
+                            tempEnemy.GetComponent<EnemyType1>().SetTargetPosition(position);
                             // Top right Spawn
-                            enemy = GameObject.Find("TopRightSpawnNode1").transform.position;
-                            tempEnemy = Instantiate(enemyType1, enemy, Quaternion.Euler(downAngle));
+                            position = GameObject.Find("TopRightSpawnNode1").transform.position;
+                            tempEnemy = Instantiate(enemyType1, position, Quaternion.Euler(downAngle));
                             // The two flanking enemies start on the Cutscene layer with the
                             // CutsceneEnemy tag. The watchdog later turns them into normal
                             // enemies.
                             tempEnemy.layer = LayerMask.NameToLayer("Cutscene");
                             tempEnemy.tag = "CutsceneEnemy";
                             enemies.Add(tempEnemy);
-                            enemy.y -= 7.68f;
+                            position.y -= 7.68f;
                             tempEnemy.GetComponent<EnemyType1>().SetShouldMove(false);
-                            tempEnemy.GetComponent<EnemyType1>().SetTargetPosition(enemy);
+                            tempEnemy.GetComponent<EnemyType1>().SetTargetPosition(position);
                             tempEnemy.GetComponent<EnemyType1>().SetHealth(1);
                             // Top left Spawn
-                            enemy = GameObject.Find("TopLeftSpawnNode1").transform.position;
-                            tempEnemy = Instantiate(enemyType1, enemy, Quaternion.Euler(downAngle));
+                            position = GameObject.Find("TopLeftSpawnNode1").transform.position;
+                            tempEnemy = Instantiate(enemyType1, position, Quaternion.Euler(downAngle));
                             tempEnemy.layer = LayerMask.NameToLayer("Cutscene");
                             tempEnemy.tag = "CutsceneEnemy";
                             enemies.Add(tempEnemy);
-                            enemy.y -= 7.68f;
+                            position.y -= 7.68f;
                             tempEnemy.GetComponent<EnemyType1>().SetShouldMove(false);
-                            tempEnemy.GetComponent<EnemyType1>().SetTargetPosition(enemy);
+                            tempEnemy.GetComponent<EnemyType1>().SetTargetPosition(position);
                             tempEnemy.GetComponent<EnemyType1>().SetHealth(1);
                             // Right spawn
-                            enemy = GameObject.Find("RightSpawnNode1").transform.position;
-                            enemy.y -= 0.75f;
-                            tempEnemy = Instantiate(npc, enemy, Quaternion.Euler(0f, 0f, 90f));
+                            position = GameObject.Find("RightSpawnNode1").transform.position;
+                            position.y -= 0.75f;
+                            tempEnemy = Instantiate(npc, position, Quaternion.Euler(0f, 0f, 90f));
                             tempEnemy.GetComponent<Cutscene1AI>().enabled = false;
                             tempEnemy.GetComponent<NPCController>().SetVelocity(-transform.right * 10);
                             tempEnemy.GetComponent<NPCController>().SetInCutscene1(true);
                             // Left Spawn
-                            enemy = GameObject.Find("LeftSpawnNode1").transform.position;
-                            enemy.y -= 0.75f;
-                            tempEnemy = Instantiate(npc, enemy, Quaternion.Euler(0f, 0f, -90f));
+                            position = GameObject.Find("LeftSpawnNode1").transform.position;
+                            position.y -= 0.75f;
+                            tempEnemy = Instantiate(npc, position, Quaternion.Euler(0f, 0f, -90f));
                             tempEnemy.GetComponent<Cutscene1AI>().enabled = false;
                             tempEnemy.GetComponent<NPCController>().SetVelocity(transform.right * 10);
                             tempEnemy.GetComponent<NPCController>().SetInCutscene1(true);
@@ -720,12 +720,12 @@ public class SpawnManager : MonoBehaviour
                         // Boss wave
                         if (waveSpawned == false)
                         {
-                            Vector3 enemy = GameObject.Find("BossSpawnNode").transform.position;
+                            Vector3 position = GameObject.Find("BossSpawnNode").transform.position;
                             // Spawn enemyType2
-                            GameObject tempEnemy = Instantiate(enemyType2, enemy, Quaternion.Euler(downAngle));
-                            enemy.y -= 17.0f;
+                            GameObject tempEnemy = Instantiate(enemyType2, position, Quaternion.Euler(downAngle));
+                            position.y -= 17.0f;
                             tempEnemy.GetComponent<EnemyType2>().SetShouldMove(false);
-                            tempEnemy.GetComponent<EnemyType2>().SetTargetPosition(enemy);
+                            tempEnemy.GetComponent<EnemyType2>().SetTargetPosition(position);
                             enemies.Add(tempEnemy);
                             // Spawn crate on left or right
                             SpawnItemCrates();
@@ -757,15 +757,15 @@ public class SpawnManager : MonoBehaviour
                             // This T2 is nearly unkillable at 1000 health and holds fire beside
                             // the NPC. It sits 4 units below the pod node and is listed, so the
                             // wave waits for it to be removed.
-                            Vector3 enemy = podNode4.transform.position;
+                            Vector3 position = podNode4.transform.position;
                             // Spawn genericEnemy
-                            GameObject tempEnemy = Instantiate(enemyType2, enemy, Quaternion.Euler(downAngle));
+                            GameObject tempEnemy = Instantiate(enemyType2, position, Quaternion.Euler(downAngle));
                             enemies.Add(tempEnemy);
-                            enemy.y -= 4;
+                            position.y -= 4;
                             tempEnemy.GetComponent<EnemyType2>().SetHealth(1000);
                             tempEnemy.GetComponent<EnemyType2>().SetShouldMove(false);
                             tempEnemy.GetComponent<EnemyType2>().SetHoldFire(true);
-                            tempEnemy.GetComponent<EnemyType2>().SetTargetPosition(enemy);
+                            tempEnemy.GetComponent<EnemyType2>().SetTargetPosition(position);
                             // Sets a 10 second hold, and re-arms the 4 second watchdog because
                             // wave 1 used it up.
                             waveSpawnDelay = wave1SpawnDelay;

@@ -2039,8 +2039,8 @@ public class SpawnManager : MonoBehaviour
     public void SpawnItemCrates()
     {
         GameObject crate;
-        Vector3 angle = new Vector3(0, 0, -90);
-        Vector3 angle2 = new Vector3(0, 0, 90);
+        Vector3 rightSpawnAngle = new Vector3(0, 0, -90);
+        Vector3 leftSpawnAngle = new Vector3(0, 0, 90);
         // Alternate the crate spawn every time we spawn a crate
         spawnCrateOnRight = !spawnCrateOnRight;
         // Spawn on the right
@@ -2048,13 +2048,13 @@ public class SpawnManager : MonoBehaviour
         {
             // The crate is a prisoner object entering from 40 units off to one side and heading
             // inward. It is scaled to a third of its size.
-            crate = Instantiate(prisoner, rightNPCCratePosition, Quaternion.Euler(angle));
+            crate = Instantiate(prisoner, rightNPCCratePosition, Quaternion.Euler(rightSpawnAngle));
             crate.GetComponent<Prisoner>().SetGoingRight(false);
         }
         // Spawn on the left
         else
         {
-            crate = Instantiate(prisoner, leftNPCCratePosition, Quaternion.Euler(angle2));
+            crate = Instantiate(prisoner, leftNPCCratePosition, Quaternion.Euler(leftSpawnAngle));
             crate.GetComponent<Prisoner>().SetGoingRight(true);
         }
         // Make it smaller

@@ -1845,7 +1845,7 @@ public class SpawnManager : MonoBehaviour
             // Get a random spawn node 
             int spawnNode = Random.Range(0, asteroidSpawnNodes.Length);
             // Get a random number between 0 and 100
-            int angleToPlayer = Random.Range(0, 100);
+            int pointAtPlayerRoll = Random.Range(0, 100);
             Vector3 direction = Vector3.zero;
             // Assign direction depending on name of node
             switch (asteroidSpawnNodes[spawnNode].name)
@@ -1901,7 +1901,7 @@ public class SpawnManager : MonoBehaviour
             {
                 Asteroid tempAsteroid = Instantiate(asteroidType, asteroidSpawnNodes[spawnNode].transform.position, Quaternion.identity).GetComponent<Asteroid>();
                 tempAsteroid.SetDirection(direction);
-                if (angleToPlayer >= 90)
+                if (pointAtPlayerRoll >= 90)
                 {
                     tempAsteroid.SetPointAtPlayer(true);
                 }
@@ -1910,7 +1910,7 @@ public class SpawnManager : MonoBehaviour
             {
                 Turret tempTurret = Instantiate(asteroidType, asteroidSpawnNodes[spawnNode].transform.position, Quaternion.identity).GetComponent<Turret>();
                 tempTurret.SetDirection(direction);
-                if (angleToPlayer >= 90)
+                if (pointAtPlayerRoll >= 90)
                 {
                     tempTurret.SetPointAtPlayer(true);
                 }

@@ -859,7 +859,7 @@ public class SpawnManager : MonoBehaviour
                             // Wave 7 - 1 transport
                             SpawnEnemyTransport(1, 1);
                             // Wait before the next wave
-                            waveSpawnDelay = 10f;
+                            waveSpawnDelay = wave1SpawnDelay;
                             waveSpawned = true;
                         }
                         if (waveSpawnDelay > 0)

@@ -670,7 +670,7 @@ public class SpawnManager : MonoBehaviour
                                     // Set them as inbackground
                                     SetEnemyInBackground(ref tempEnemy, 3, 1f);
                                     // Set the y 
-                                    tempEnemy.GetComponent<Cutscene1AI>().SetYThreshold((0));
+                                    tempEnemy.GetComponent<Cutscene1AI>().SetYThreshold(0);
                                     remainingCutsceneDelay = cutscene1Delay * 3;
                                     cutsceneEnemySpawns++;
                                     break;

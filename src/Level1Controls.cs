@@ -54,7 +54,7 @@ public class Level1Controls : MonoBehaviour
     private bool controllerDetected;
     private bool fullPowerReached;
 
-    private string[] controllerAxes;
+    private string[] joystickNames;
 
     private void Start()
     {
@@ -84,12 +84,12 @@ public class Level1Controls : MonoBehaviour
     {
         // Empty joystick names stand for unplugged slots, so a controller counts as present only
         // if some name is not empty.
-        controllerAxes = Input.GetJoystickNames();
+        joystickNames = Input.GetJoystickNames();
 
         // With no names at all, controllerDetected keeps its value from the last frame.
-        foreach ( string controllerAxis in controllerAxes )
+        foreach ( string joystickName in joystickNames )
         {
-            if ( controllerAxis != string.Empty )
+            if ( joystickName != string.Empty )
             {
                 controllerDetected = true;
                 break;

@@ -966,13 +966,13 @@ public class UIController : MonoBehaviour
     {
         showCutsceneBorders = reveal;
     }
-    public void SetHideCutsceneBorder(bool reveal)
+    public void SetHideCutsceneBorder(bool hide)
     {
         // Hiding cancels the reveal and restarts the lerp from 0. The hide lerp runs eight times
         // faster than the reveal.
-        showCutsceneBorders = !reveal;
+        showCutsceneBorders = !hide;
         borderLerpFraction = 0;
-        hideCutsceneBorders = reveal;
+        hideCutsceneBorders = hide;
     }
 
     public void HideHUD(bool disable)

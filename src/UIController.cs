@@ -1283,14 +1283,14 @@ public class UIController : MonoBehaviour
     }
     public void SetPlayerStats()
     {
-        PlayerPrefs.SetInt("CurrentScore", (playerCurrentScore));
-        PlayerPrefs.SetInt("CurrentLives", (playerCurrentLives));
-        PlayerPrefs.SetInt("CurrentPods", (playerCurrentPods));
+        PlayerPrefs.SetInt("CurrentScore", playerCurrentScore);
+        PlayerPrefs.SetInt("CurrentLives", playerCurrentLives);
+        PlayerPrefs.SetInt("CurrentPods", playerCurrentPods);
         if (!PlayerPrefs.HasKey("MouseMovement"))
         {
             PlayerPrefs.SetInt("MouseMovement", GetComponent<PauseOptions>().GetMouseMoveToggle());
         }
-        PlayerPrefs.SetInt("CurrentBulletLevel", (player.GetComponent<PlayerProjectiles>().GetBulletLevel()));
+        PlayerPrefs.SetInt("CurrentBulletLevel", player.GetComponent<PlayerProjectiles>().GetBulletLevel());
         PlayerPrefs.SetInt("CurrentShipLevel", playerCurrentShipLevel);
         PlayerPrefs.SetFloat("CurrentHealth", playerCurrentHealth);
         PlayerPrefs.SetFloat("CurrentOverdrive", playerCurrentOverdrive);

@@ -254,7 +254,7 @@ public class UIController : MonoBehaviour
         {
             // Resets the level that UpdateHUDStats may already have restored, so the
             // UpgradeSpaceship loop does not overshoot it.
-            playerCurrentShipLevel = 1;
+            playerCurrentShipLevel = playerDefaultShipLevel;
             skipAnim = true;
             for (int i = 1; i < PlayerPrefs.GetInt("CurrentShipLevel"); i++)
             {
@@ -1537,10 +1537,10 @@ public class UIController : MonoBehaviour
         playerOverdrive.GetComponent<Image>().fillAmount = Mathf.Lerp(playerOverdrive.GetComponent<Image>().fillAmount, currentPower, Time.deltaTime * powerRate);
         switch (playerCurrentShipLevel)
         {
-            case 1:
+            case (int)WeaponEnums.ShipLevels.Level1:
                 playerOverdrive.GetComponent<Image>().fillAmount = Mathf.Lerp(playerOverdrive.GetComponent<Image>().fillAmount, currentPower, Time.deltaTime * healthRate);
                 break;
-            case 2:
+            case (int)WeaponEnums.ShipLevels.Level2:
                 if (playerCurrentOverdrive >= playerDefaultMaxOverdrive)
                 {
                     float power2 = (playerCurrentOverdrive - playerDefaultMaxOverdrive) / playerDefaultMaxOverdrive;
@@ -1559,7 +1559,7 @@ public class UIController : MonoBehaviour
                     }
                 }
                 break;
-            case 3:
+            case (int)WeaponEnums.ShipLevels.Level3:
                 if (playerCurrentOverdrive >= playerDefaultMaxOverdrive * 2f)
                 {
                     float power3 = (playerCurrentOverdrive - (playerDefaultMaxOverdrive * 2f)) / playerDefaultMaxOverdrive;

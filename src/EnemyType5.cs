@@ -736,7 +736,7 @@ public class EnemyType5 : MonoBehaviour
         else
         {
             ShowSmoke();
-            remainingTimeUntilSmoke = defaultTimeBetweenSmokes * 0.7f;
+            remainingTimeUntilSmoke = defaultTimeBetweenSmokes * phase2SpeedUp;
         }
 
         if (remainingTimeUntilSparks > 0)
@@ -746,7 +746,7 @@ public class EnemyType5 : MonoBehaviour
         else
         {
             ShowSparks();
-            remainingTimeUntilSparks = defaultTimeBetweenSparks * 0.7f;
+            remainingTimeUntilSparks = defaultTimeBetweenSparks * phase2SpeedUp;
         }
 
         if (useChainShot)
@@ -760,16 +760,16 @@ public class EnemyType5 : MonoBehaviour
                 else
                 {
                     ChainShot();
-                    timeUntilNextChainShot = timeBetweenChainShots * 0.7f;
+                    timeUntilNextChainShot = timeBetweenChainShots * phase2SpeedUp;
                 }
 
                 ReduceChainShotDuration();
             }
             else
             {
-                remainingChainShotDuration = defaultChainShotDuration * 0.7f;
+                remainingChainShotDuration = defaultChainShotDuration * phase2SpeedUp;
                 useChainShot = false;
-                remainingChainShotCooldown = longChainShotCooldown * 0.7f;
+                remainingChainShotCooldown = longChainShotCooldown * phase2SpeedUp;
             }
         }
 
@@ -868,7 +868,7 @@ public class EnemyType5 : MonoBehaviour
         else
         {
             ShowSmoke();
-            remainingTimeUntilSmoke = defaultTimeBetweenSmokes * 0.5f;
+            remainingTimeUntilSmoke = defaultTimeBetweenSmokes * phase3SpeedUp;
         }
 
         if (remainingTimeUntilSparks > 0)
@@ -878,7 +878,7 @@ public class EnemyType5 : MonoBehaviour
         else
         {
             ShowSparks();
-            remainingTimeUntilSparks = defaultTimeBetweenSparks * 0.5f;
+            remainingTimeUntilSparks = defaultTimeBetweenSparks * phase3SpeedUp;
         }
 
         if (!useLaserBeam && useChainShot)
@@ -892,16 +892,16 @@ public class EnemyType5 : MonoBehaviour
                 else
                 {
                     ChainShot();
-                    timeUntilNextChainShot = timeBetweenChainShots * 0.5f;
+                    timeUntilNextChainShot = timeBetweenChainShots * phase3SpeedUp;
                 }
 
                 ReduceChainShotDuration();
             }
             else
             {
-                remainingChainShotDuration = defaultChainShotDuration * 0.5f;
+                remainingChainShotDuration = defaultChainShotDuration * phase3SpeedUp;
                 useChainShot = false;
-                remainingChainShotCooldown = longChainShotCooldown * 0.5f;
+                remainingChainShotCooldown = longChainShotCooldown * phase3SpeedUp;
             }
         }
 

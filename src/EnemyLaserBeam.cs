@@ -263,8 +263,8 @@ public class EnemyLaserBeam : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    public void SetLifeTime(float currentOverdrive) {
-        lifeTime = currentOverdrive;
+    public void SetLifeTime(float newLifeTime) {
+        lifeTime = newLifeTime;
     }
 
     public float GetCurrentLaserBeamLife() {

@@ -164,7 +164,7 @@ public class OrbCannon : MonoBehaviour {
 	}
 
 	void UpdateEnemyHealth() {
-		float healthAmount = (float)currentHealth / (float)defaultMaxHealth;
+		float healthAmount = currentHealth / defaultMaxHealth;
 		// Eases the fill toward the true health each frame rather than jumping, so the bar trails
 		// behind damage.
 		healthBar.GetComponent<Image>().fillAmount = Mathf.Lerp(healthBar.GetComponent<Image>().fillAmount, healthAmount, Time.deltaTime * healthRate);

@@ -708,7 +708,7 @@ public class PlayerProjectiles : MonoBehaviour
     /// </summary>
     public void UpgradeBullet()     // used to upgrade the bullet
     {
-        if(bulletLevel < 4)
+        if(bulletLevel < maxLevel)
         {
             bulletLevel += 1;
         }

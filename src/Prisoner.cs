@@ -65,10 +65,10 @@ public class Prisoner : MonoBehaviour
         // so it moves with it.
         if(rb2D.velocity == Vector2.zero && !isFreed)
         {
-            EnemyTransport parentTransform = GetComponentInParent<EnemyTransport>();
-            if (parentTransform)
+            EnemyTransport parentTransport = GetComponentInParent<EnemyTransport>();
+            if (parentTransport)
             {
-                rb2D.velocity = parentTransform.GetVelocity();
+                rb2D.velocity = parentTransport.GetVelocity();
                     
             }
         }

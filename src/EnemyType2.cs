@@ -39,7 +39,7 @@ public class EnemyType2 : MonoBehaviour
 
     #region Health Variables
 
-    private float currentHealth = 1300.0f;
+    private float currentHealth = defaultMaxHealth;
 
     private float healthFadeRate = 0.85f;
     private float alwaysVisibleThreshold = 60.0f;

@@ -23,10 +23,10 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour {
                 // Stops emission on this system and its children; the effect stops only once.
                 GetComponent<ParticleSystem>().Stop(true);
 
-                CFX_Demo_Translate spell = gameObject.GetComponent<CFX_Demo_Translate>();
-                if (spell != null)
+                CFX_Demo_Translate translation = gameObject.GetComponent<CFX_Demo_Translate>();
+                if (translation != null)
                 {
-                    spell.enabled = false;
+                    translation.enabled = false;
                 }
             }
         }

@@ -86,8 +86,8 @@ public class Cutscene1AI : MonoBehaviour
         }
     }
 
-    public void SetHoldFire(bool fire) {
-        holdFire = fire;
+    public void SetHoldFire(bool hold) {
+        holdFire = hold;
     }
 
     public void SetYThreshold(float position) {

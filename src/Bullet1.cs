@@ -94,8 +94,8 @@ public class Bullet1 : MonoBehaviour
                 rescuePod.DamagePod(totalDamage);
                 break;
             case "Cage":
-                Cage transport = collision.gameObject.GetComponent<Cage>();
-                transport.DamageCage(totalDamage);
+                Cage cage = collision.gameObject.GetComponent<Cage>();
+                cage.DamageCage(totalDamage);
                 break;
             // Every component type present is checked, so an object holding several enemy scripts
             // is damaged by each one.

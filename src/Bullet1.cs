@@ -9,7 +9,7 @@ public class Bullet1 : MonoBehaviour
     Vector2 newVelocity;
     Rigidbody2D rigidbody2D;
 
-    private float totalDamage = 7f;
+    private float totalDamage = defaultDamage;
     private const float defaultDamage = 7f;
     private const float level2DamageReduction = 1.8f;
     private const float level3DamageReduction = 0.9f;

@@ -156,7 +156,7 @@ public class EndLevel: MonoBehaviour
 
     private float timeAlive;
 
-    string[] controllerAxes;
+    string[] joystickNames;
 
     // Start is called before the first frame update
     void Start()
@@ -326,10 +326,10 @@ public class EndLevel: MonoBehaviour
                     displayStats = true;
                     // Disconnected controllers show up as empty names. The cursor is hidden as
                     // soon as one non-empty name is found and shown if every entry is empty.
-                    controllerAxes = Input.GetJoystickNames();
-                    foreach (string axis in controllerAxes)
+                    joystickNames = Input.GetJoystickNames();
+                    foreach (string joystickName in joystickNames)
                     {
-                        if (axis != string.Empty)
+                        if (joystickName != string.Empty)
                         {
                             Cursor.visible = false;
                             break;
